@@ -71,7 +71,7 @@ public class MainMenu : BaseUI {
     }
 
     public void ShowBanner() {
-        TaltetixAd.Instance.ShowBannerAd();
+        TaltetixAd.Instance.ShowBannerAd( 8 );
     }
 
     public void CallBack() {

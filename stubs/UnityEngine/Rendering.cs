@@ -1,0 +1,159 @@
+// Stand-in for Unity's rendering parts (UnityEngine): renderers and materials keep their state but
+// draw nothing; cameras map screen points to the world without perspective; particle emitters count
+// their particles; animations play named clips of a given length.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+
+    public enum PlayMode { StopSameLayer, StopAll }
+
+    public class Shader : Object {
+        public static Shader Find( string name ) {
+            Shader s = new Shader();
+            s.name = name;
+            return s;
+        }
+    }
+
+    public class Material : Object {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+        public Shader shader;
+
+        public Material( Shader shader ) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
+        public Material( Material source ) {
+            shader = source.shader;
+            name = source.name + " (Instance)";
+            colors = new Dictionary<string, Color>( source.colors );
+            offsets = new Dictionary<string, Vector2>( source.offsets );
+        }
+        public Color color { get { return GetColor( "_Color" ); } set { SetColor( "_Color", value ); } }
+        public void SetColor( string property, Color color ) { colors[ property ] = color; }
+        public Color GetColor( string property ) { Color c; return colors.TryGetValue( property, out c ) ? c : Color.white; }
+        public void SetTextureOffset( string property, Vector2 offset ) { offsets[ property ] = offset; }
+        public Vector2 GetTextureOffset( string property ) { Vector2 v; return offsets.TryGetValue( property, out v ) ? v : Vector2.zero; }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset( "_MainTex" ); } set { SetTextureOffset( "_MainTex", value ); } }
+    }
+
+    public class Renderer : Component {
+        bool _enabled = true;
+        Material[] shared = new Material[ 0 ];
+        bool ownCopies;
+
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
+        public Material sharedMaterial {
+            get { return shared.Length > 0 ? shared[ 0 ] : null; }
+            set { shared = new[] { value }; ownCopies = false; }
+        }
+        public Material[] sharedMaterials { get { return shared; } set { shared = value; ownCopies = false; } }
+        /// <summary>The first time it is read, the renderer gets its own copies of its materials.</summary>
+        public Material[] materials {
+            get {
+                if ( !ownCopies ) {
+                    for ( int i = 0; i < shared.Length; i++ ) {
+                        shared[ i ] = new Material( shared[ i ] );
+                    }
+                    ownCopies = true;
+                }
+                return (Material[])shared.Clone();
+            }
+            set { shared = value; ownCopies = true; }
+        }
+        public Material material {
+            get { Material[] m = materials; return m.Length > 0 ? m[ 0 ] : null; }
+            set { materials = new[] { value }; }
+        }
+
+        internal void AfterClone() {
+            shared = (Material[])shared.Clone();
+            ownCopies = false;
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Camera : Behaviour {
+        /// <summary>Half the screen's height in world units.</summary>
+        public float orthographicSize = 427;
+
+        public static Camera main {
+            get {
+                foreach ( GameObject go in GameObject.FindGameObjectsWithTag( "MainCamera" ) ) {
+                    Camera c = go.GetComponent<Camera>();
+                    if ( c != null && c.enabled ) {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+
+        float UnitsPerPixel { get { return orthographicSize / ( Screen.height / 2f ); } }
+
+        public Vector3 ScreenToWorldPoint( Vector3 p ) {
+            Vector3 c = transform.position;
+            return new Vector3( c.x + ( p.x - Screen.width / 2f ) * UnitsPerPixel, c.y + ( p.y - Screen.height / 2f ) * UnitsPerPixel, c.z + p.z );
+        }
+        public Vector3 WorldToScreenPoint( Vector3 p ) {
+            Vector3 c = transform.position;
+            return new Vector3( ( p.x - c.x ) / UnitsPerPixel + Screen.width / 2f, ( p.y - c.y ) / UnitsPerPixel + Screen.height / 2f, p.z - c.z );
+        }
+        public Ray ScreenPointToRay( Vector3 p ) {
+            return new Ray( ScreenToWorldPoint( new Vector3( p.x, p.y, 0 ) ), Vector3.forward );
+        }
+    }
+
+    /// <summary>Counts live particles; each lives for maxEnergy seconds.</summary>
+    public class ParticleEmitter : Component {
+        public bool emit = true;
+        public float maxEnergy = 1;
+        public int minEmission = 10;
+        List<float> deaths = new List<float>();
+
+        public int particleCount { get { deaths.RemoveAll( t => t <= Time.time ); return deaths.Count; } }
+        public void Emit() { Emit( minEmission ); }
+        public void Emit( int count ) {
+            for ( int i = 0; i < count; i++ ) {
+                deaths.Add( Time.time + maxEnergy );
+            }
+        }
+        public void ClearParticles() { deaths.Clear(); }
+    }
+
+    public class Animation : Behaviour {
+        class Clip { public float length; public bool loop; }
+        Dictionary<string, Clip> clips = new Dictionary<string, Clip>();
+        string current;
+        float playTime;
+
+        /// <summary>Host side: what an animation file would give.</summary>
+        public void AddClip( string name, float length, bool loop = false ) {
+            clips[ name ] = new Clip { length = length, loop = loop };
+        }
+        public bool Play( string name ) {
+            if ( !clips.ContainsKey( name ) ) {
+                Debug.LogWarning( "animation clip " + name + " not found on " + gameObject.name );
+                return false;
+            }
+            current = name;
+            playTime = 0;
+            return true;
+        }
+        public bool Play( string name, PlayMode mode ) { return Play( name ); }
+        public void Stop() { current = null; }
+        public bool IsPlaying( string name ) { return current != null && current == name; }
+        public bool isPlaying { get { return current != null; } }
+
+        /// <summary>A clip ends after its length unless it loops.</summary>
+        internal void Advance( float dt ) {
+            if ( current == null ) {
+                return;
+            }
+            playTime += dt;
+            Clip c = clips[ current ];
+            if ( !c.loop && playTime >= c.length ) {
+                current = null;
+            }
+        }
+    }
+}
