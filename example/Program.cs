@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Host {
 
     public const string Commands =
-        "click NAME | tap | hold | release | steer left|right | tilt X | key Escape|Home | wait SECONDS | show | quit";
+        "click NAME | slide NAME VALUE | tap | hold | release | steer left|right | tilt X | key Escape|Home | wait SECONDS | show | quit";
 
     /// <summary>Registers the levels and prefabs and loads the menu.</summary>
     public static void Start() {
@@ -47,6 +47,15 @@ public static class Host {
                     return;
                 }
                 UICamera.Click( button );
+                break;
+            case "slide":
+                string[] parts = arg.Split( ' ' );
+                UISlider slider = Array.Find( Resources.FindObjectsOfTypeAll<UISlider>(), x => x.name == parts[ 0 ] && x.gameObject.activeInHierarchy );
+                if ( slider == null || parts.Length < 2 || !float.TryParse( parts[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out number ) ) {
+                    Console.WriteLine( "slide NAME VALUE: an active slider and a value from 0 to 1" );
+                    return;
+                }
+                slider.sliderValue = number;
                 break;
             case "tap":
                 Input.Click( new Vector2( Screen.width / 2f, Screen.height / 2f ) );

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class BaseUI : MonoBehaviour {
 
+    /// <summary>
+    /// Distance between two rows of a list (see ListRow).
+    /// </summary>
+    const float ROW_HEIGHT = 40f;
+
     public virtual void Show() {
         gameObject.SetActiveRecursively( true );
     }
@@ -36,8 +41,6 @@ public class BaseUI : MonoBehaviour {
         row.transform.localPosition = first.localPosition + new Vector3( 0, -ROW_HEIGHT * index, 0 );
         return row.GetComponent<UILabel>();
     }
-
-    const float ROW_HEIGHT = 40f;
 }
 
 namespace NorleRio {

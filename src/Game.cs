@@ -703,8 +703,8 @@ public class Game : MonoBehaviour {
 						   || racerStateInRun == RACER_STATE.SIGHTING){
 
 							// A coin may turn into a prop or nitro if the random index matches one
-							// of those item types; the converted item is still disposed below, so
-							// the upgrade has no pickup effect here.
+							// of those item types; the converted item stays to be picked up as what
+							// it became.
 							int random = UnityEngine.Random.Range(0, Global.ITEM_NAME.Length);
 							switch(random){
 							case Item.NITRO:
@@ -719,8 +719,10 @@ public class Game : MonoBehaviour {
 							}
 						}
 
-                        item.Dispose();
-                        scene.list_items.Remove(item);
+                        if (item.Type == Item.COIN) {
+                            item.Dispose();
+                            scene.list_items.Remove(item);
+                        }
                         break;
                     case Item.OBSTACLE:
                         float dif = mycar_transform.position.x - item.transform.position.x;
@@ -1385,11 +1387,10 @@ public class Game : MonoBehaviour {
         // countdown.
         position.z += camera_initOffset.z;
         mycar_transform.position = position;
-        // Both loops stop at index 1, so element 0 is never re-added or reactivated.
-        for (int i = removedBombList.Count - 1; i > 0; --i) {
+        for (int i = removedBombList.Count - 1; i >= 0; --i) {
         	bombList.Add(removedBombList[i]);
         }
-        for (int i = bombList.Count - 1; i > 0; --i) {
+        for (int i = bombList.Count - 1; i >= 0; --i) {
         	bombList[i].SetActiveRecursively(true);
         	bombList[i].GetComponent<ParticleEmitter>().emit = false;
         }

@@ -142,6 +142,7 @@ public sealed class LocalDB
         _hasUpgradeMoto = PlayerPrefs.GetInt(HAS_UPGRADE_MOTO,0) == 1?true:false;
         _runTime = PlayerPrefs.GetFloat(RUN_TIME,0);
         _destroyMotoNum = PlayerPrefs.GetInt(DESTROY_MOTO_NUM,0);
+        _destroyPoliceCarNum = PlayerPrefs.GetInt(DESTROY_POLICECAR_NUM,0);
         _runDistance = PlayerPrefs.GetFloat(RUN_DISTANCE,0);
         _goldNoConsume = PlayerPrefs.GetInt(GOLD_NO_CONSUME,0);
         _gold =  PlayerPrefs.GetInt(GOLD,0);
@@ -243,8 +244,7 @@ public sealed class LocalDB
     }
 	
 	/// <summary>
-	/// Counts entries with status 1, but only when the list was already loaded; a call that has to
-	/// load it returns 0 and the count is right from the next call.
+	/// Counts entries with status 1, loading the list first when needed.
 	/// </summary>
 	public static int hasNewAchievements {
 		get {
@@ -272,7 +272,7 @@ public sealed class LocalDB
                         _achievementsStatusList.Add(obj);
                     }
                 }                
-            }else
+            }
             {
                 foreach( AchievementStatusObj obj in _achievementsStatusList)
                 {
@@ -630,10 +630,6 @@ public sealed class LocalDB
 			PlayerPrefs.SetInt(DESTROY_MOTO_NUM, value);
 		}
 	}
-	/// <summary>
-	/// Unlike the other counters, this value is never loaded in Init, so it reads 0 after each
-	/// launch until it is set.
-	/// </summary>
 	private static int _destroyPoliceCarNum;
 	public static int destroyPoliceCarNum{
 		get { return _destroyPoliceCarNum;}

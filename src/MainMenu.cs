@@ -39,11 +39,9 @@ public class MainMenu : BaseUI {
         if ( TaltetixConf.isShowBanner ) {
             ShowBanner();
         }
-        // Adds a new handler every time Start runs, so a re-created menu credits the free gold
-        // more than once.
-        TaltetixListener.GetFreeGoldSuccessEvent += ( int gold ) => {
-            LocalDB.gold += gold;
-        };
+        // The menu starts again after every round, so the handler is taken off before it is added.
+        TaltetixListener.GetFreeGoldSuccessEvent -= AddFreeGold;
+        TaltetixListener.GetFreeGoldSuccessEvent += AddFreeGold;
         // The btnNames order sets the animation order; "freeCoin" is not in the list, so it is not
         // animated.
         if ( btns == null ) {
@@ -61,6 +59,10 @@ public class MainMenu : BaseUI {
             HandDlg.Positions[ HandDlg.OPEN_ACHIEVEMENT ] = new Vector3( 151.231f, -242.4297f, 0 );
             Facade.Instance.SendNotification( "showHand", HandDlg.OPEN_ACHIEVEMENT );
         }
+    }
+
+    static void AddFreeGold( int gold ) {
+        LocalDB.gold += gold;
     }
 
     // Update is called once per frame
