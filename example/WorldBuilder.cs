@@ -6,10 +6,11 @@ using UnityEngine;
 
 public static class WorldBuilder {
 
-    // Where the camera starts; the rider rides RIDER_POS.z - CAMERA_POS.z ahead of it. Game
-    // disposes items that fall |CAMERA_POS.z| / 2 ahead of the camera, i.e. 5 behind the rider.
-    public static readonly Vector3 CAMERA_POS = new Vector3(0, 4, -10);
-    public static readonly Vector3 RIDER_POS = new Vector3(0, 0, 0);
+    // Where the camera starts (z 0: the run-in moves it on from z 0); the rider rides
+    // RIDER_POS.z - CAMERA_POS.z ahead of it. Game disposes items up to |CAMERA_POS.z| / 2 ahead of
+    // the camera, i.e. once they are behind it; GameScene lays them from 40 ahead of it.
+    public static readonly Vector3 CAMERA_POS = new Vector3(0, 4, 0);
+    public static readonly Vector3 RIDER_POS = new Vector3(0, 0, 10);
 
     const string SOLID = "iPhone/SolidTexture";
     const string ALPHA = "iPhone/AlphaBlend";

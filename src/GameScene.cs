@@ -123,7 +123,7 @@ public class GameScene : MonoBehaviour {
             Debug.LogError("can't find the item prefab " + path);
             return null;
         }
-        GameObject go = TakePooled(path);
+        GameObject go = SafeObjPool<GameObject>.Get(path);
         if (go == null) {
             go = Object.Instantiate(prefab) as GameObject;
             go.name = Global.ITEM_NAME[type];
@@ -133,18 +133,6 @@ public class GameScene : MonoBehaviour {
         item.Place(path, type, new Vector3(Global.LANES[lane], prefab.transform.position.y, z));
         list_items.Add(item);
         return item;
-    }
-
-    /// <summary>
-    /// An object from the pool under key, skipping ones destroyed since (level change, pool GC);
-    /// null when there is none.
-    /// </summary>
-    public static GameObject TakePooled(string key) {
-        GameObject go = SafeObjPool<GameObject>.Get(key);
-        while (!ReferenceEquals(go, null) && go == null) {
-            go = SafeObjPool<GameObject>.Get(key);
-        }
-        return go;
     }
 
     /// <summary>

@@ -21,7 +21,6 @@ public class Item : MonoBehaviour {
 
     // Pool key of the prefab this item was made from; null when not made by Place.
     private string prefabPath;
-    private bool isPooled = false;
 
     public int Type {
         get { return type; }
@@ -38,7 +37,6 @@ public class Item : MonoBehaviour {
     public void Place(string prefabPath, int type, Vector3 position) {
         this.prefabPath = prefabPath;
         Type = type;
-        isPooled = false;
         transform.position = position;
         transform.eulerAngles = Vector3.zero;
         gameObject.SetActiveRecursively(true);
@@ -60,14 +58,10 @@ public class Item : MonoBehaviour {
 
     /// <summary>
     /// Hides the item and gives it back to its prefab's pool (an item not placed from a prefab is
-    /// destroyed); a second call does nothing.
+    /// destroyed).
     /// </summary>
     public void Dispose() {
-        if (isPooled) {
-            return;
-        }
-        isPooled = true;
-        // A glancing hit gave the obstacle a Rigidbody; without it the next rider can knock it again.
+        // A glancing hit gave the obstacle a Rigidbody; without it the reused one can be knocked again.
         Rigidbody rigid = GetComponent<Rigidbody>();
         if (rigid != null) {
             Object.DestroyImmediate(rigid);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using IceEngine.Utils;
 
 /// <summary>
 /// The other riders: Global.maxNpcCarNum motos kept ahead of the rider, slower than it, in the lanes.
@@ -55,7 +56,7 @@ public class NpcCar : Car {
             Debug.LogError("can't find the npc moto prefab " + PREFAB);
             return null;
         }
-        GameObject go = GameScene.TakePooled(PREFAB);
+        GameObject go = SafeObjPool<GameObject>.Get(PREFAB);
         bool reused = go != null;
         if (!reused) {
             go = Object.Instantiate(prefab) as GameObject;
