@@ -135,8 +135,15 @@ public static class Host {
         foreach ( UISlider slider in UnityEngine.Object.FindObjectsOfType( typeof( UISlider ) ) ) {
             s.AppendLine( string.Format( CultureInfo.InvariantCulture, "  {0} = {1:0.00}", Path( slider.transform ), slider.sliderValue ) );
         }
+        s.Append( "  buttons:" );
+        foreach ( UIButtonMessage button in UnityEngine.Object.FindObjectsOfType( typeof( UIButtonMessage ) ) ) {
+            if ( button.collider.enabled ) {
+                s.Append( " " + button.name );
+            }
+        }
+        s.AppendLine();
         Game game = Application.loadedLevelName == "Game" ? Game.Instance : null;
-        if ( game != null ) {
+        if ( game != null && Game.mycar_transform != null ) {
             s.AppendLine( string.Format( CultureInfo.InvariantCulture,
                 "  round: state {0}, score {1:0}, distance {2:0}, speed {3:0.0}, x {4:0.00}, nitro {5:0.0}s, props {6}, gold {7}{8}",
                 game.state, Global.m_score, Global.m_distance, Game.moveSpeed.z, Game.mycar_transform.position.x,
