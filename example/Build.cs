@@ -54,7 +54,7 @@ public static class Build {
         Sprite( "backgroundMid", bounds );
         Button( "confirmBtn", panel, go, "OnBtnClick", new Vector3( -80, -100, 0 ) );
         Button( "cancelBtn", panel, go, "OnBtnClick", new Vector3( 80, -100, 0 ) );
-        go.SetActive( false );
+        go.SetActiveRecursively( false );
         return dlg;
     }
 }

@@ -50,7 +50,7 @@ public static class Host {
                 break;
             case "slide":
                 string[] parts = arg.Split( ' ' );
-                UISlider slider = Array.Find( Resources.FindObjectsOfTypeAll<UISlider>(), x => x.name == parts[ 0 ] && x.gameObject.activeInHierarchy );
+                UISlider slider = Array.Find( Resources.FindObjectsOfTypeAll<UISlider>(), x => x.name == parts[ 0 ] && x.gameObject.active );
                 if ( slider == null || parts.Length < 2 || !float.TryParse( parts[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out number ) ) {
                     Console.WriteLine( "slide NAME VALUE: an active slider and a value from 0 to 1" );
                     return;
@@ -114,7 +114,7 @@ public static class Host {
     static GameObject FindButton( string name ) {
         GameObject found = null;
         foreach ( BoxCollider box in Resources.FindObjectsOfTypeAll<BoxCollider>() ) {
-            if ( box.name == name && box.enabled && box.gameObject.activeInHierarchy && box.GetComponent<UIButtonMessage>() != null ) {
+            if ( box.name == name && box.enabled && box.gameObject.active && box.GetComponent<UIButtonMessage>() != null ) {
                 found = box.gameObject;
             }
         }

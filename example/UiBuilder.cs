@@ -84,12 +84,12 @@ public static class UiBuilder {
         HandDlg hand = BuildHand( r );
         Loading loading = BuildLoading( r );
 
-        help.gameObject.SetActive( false );
-        selectCar.gameObject.SetActive( false );
-        rank.gameObject.SetActive( false );
-        achievements.gameObject.SetActive( false );
-        hand.gameObject.SetActive( false );
-        loading.gameObject.SetActive( false );
+        help.gameObject.SetActiveRecursively( false );
+        selectCar.gameObject.SetActiveRecursively( false );
+        rank.gameObject.SetActiveRecursively( false );
+        achievements.gameObject.SetActiveRecursively( false );
+        hand.gameObject.SetActiveRecursively( false );
+        loading.gameObject.SetActiveRecursively( false );
         return root;
     }
 
@@ -151,11 +151,11 @@ public static class UiBuilder {
         HandDlg hand = BuildHand( r );
         Loading loading = BuildLoading( r );
 
-        touchToGo.SetActive( false );
-        countDown.gameObject.SetActive( false );
-        over.gameObject.SetActive( false );
-        hand.gameObject.SetActive( false );
-        loading.gameObject.SetActive( false );
+        touchToGo.SetActiveRecursively( false );
+        countDown.gameObject.SetActiveRecursively( false );
+        over.gameObject.SetActiveRecursively( false );
+        hand.gameObject.SetActiveRecursively( false );
+        loading.gameObject.SetActiveRecursively( false );
         return root;
     }
 

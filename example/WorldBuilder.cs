@@ -49,7 +49,7 @@ public static class WorldBuilder {
         Build.Add<ParticleEmitter>("SpeedLine", t, new Vector3(0, 0, 5)).emit = false;
         Build.Add<ParticleEmitter>("Rain", t, new Vector3(0, 10, 20)).emit = false;
         // Shown while aiming (Sight.Show).
-        Build.Add<Sight>("Sight", t).gameObject.SetActive(false);
+        Build.Add<Sight>("Sight", t).gameObject.SetActiveRecursively(false);
         Mesh(Build.Node("SkyBoxUp", t, new Vector3(0, 40, 200)), ALPHA_COLOR, Global.SKYBOX_COLOR[0]);
         Mesh(Build.Node("SkyBoxDown", t, new Vector3(0, -20, 200)), ALPHA_COLOR, Global.SKYBOX_COLOR[0]);
 
@@ -114,7 +114,7 @@ public static class WorldBuilder {
         Mesh(moto, SOLID, new Color(0.2f, 0.3f, 0.8f, 1));
         GameObject mark = Build.Node("SightGreen", moto.transform, new Vector3(0, 0.05f, 0));
         Mesh(mark, ALPHA, Color.green);
-        mark.SetActive(false);
+        mark.SetActiveRecursively(false);
         return moto;
     }
 

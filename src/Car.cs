@@ -109,7 +109,7 @@ public class Car : MonoBehaviour {
     }
 
     private static bool IsTarget(Car car) {
-        return car != null && !car.IsCollider && car.gameObject.activeInHierarchy;
+        return car != null && !car.IsCollider && car.gameObject.active;
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public class Item : MonoBehaviour {
     }
 
     public bool HitTest(Bounds bounds) {
-        if (!gameObject.activeInHierarchy) {
+        if (!gameObject.active) {
             return false;
         }
         Collider c = collider;

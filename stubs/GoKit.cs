@@ -10,8 +10,7 @@ public enum GoEaseType { Linear, CubicIn, BackOut, BounceOut }
 
 public enum GoLoopType { RestartFromBeginning, PingPong }
 
-[Flags]
-public enum GoShakeType { Position = 1, Scale = 2 }
+public enum GoShakeType { Scale }
 
 public class Go : MonoBehaviour {
     static Go _instance;
@@ -178,52 +177,52 @@ public class GoTweenConfig {
         return this;
     }
 
-    public GoTweenConfig floatProp( string propertyName, float endValue, bool isRelative = false ) {
-        return Add( new FloatTweenProperty( propertyName, endValue, isRelative ) );
+    public GoTweenConfig floatProp( string propertyName, float endValue ) {
+        return Add( new FloatTweenProperty( propertyName, endValue ) );
     }
 
     public GoTweenConfig vector3Prop( string propertyName, Vector3 endValue, bool isRelative = false ) {
         return Add( new Vector3TweenProperty( propertyName, endValue, isRelative ) );
     }
 
-    public GoTweenConfig vector3XProp( string propertyName, float endValue, bool isRelative = false ) {
-        return Add( new Vector3AxisTweenProperty( propertyName, 0, endValue, isRelative ) );
+    public GoTweenConfig vector3XProp( string propertyName, float endValue ) {
+        return Add( new Vector3AxisTweenProperty( propertyName, 0, endValue ) );
     }
 
-    public GoTweenConfig vector3YProp( string propertyName, float endValue, bool isRelative = false ) {
-        return Add( new Vector3AxisTweenProperty( propertyName, 1, endValue, isRelative ) );
+    public GoTweenConfig vector3YProp( string propertyName, float endValue ) {
+        return Add( new Vector3AxisTweenProperty( propertyName, 1, endValue ) );
     }
 
-    public GoTweenConfig vector3ZProp( string propertyName, float endValue, bool isRelative = false ) {
-        return Add( new Vector3AxisTweenProperty( propertyName, 2, endValue, isRelative ) );
+    public GoTweenConfig vector3ZProp( string propertyName, float endValue ) {
+        return Add( new Vector3AxisTweenProperty( propertyName, 2, endValue ) );
     }
 
     public GoTweenConfig position( Vector3 endValue, bool isRelative = false ) {
         return vector3Prop( "position", endValue, isRelative );
     }
 
-    public GoTweenConfig localPosition( Vector3 endValue, bool isRelative = false ) {
-        return vector3Prop( "localPosition", endValue, isRelative );
+    public GoTweenConfig localPosition( Vector3 endValue ) {
+        return vector3Prop( "localPosition", endValue );
     }
 
-    public GoTweenConfig scale( float endValue, bool isRelative = false ) {
-        return vector3Prop( "localScale", new Vector3( endValue, endValue, endValue ), isRelative );
+    public GoTweenConfig scale( float endValue ) {
+        return vector3Prop( "localScale", new Vector3( endValue, endValue, endValue ) );
     }
 
     /// <summary>Tweens the local euler angles to endValue.</summary>
-    public GoTweenConfig localRotation( Vector3 endValue, bool isRelative = false ) {
-        return vector3Prop( "localEulerAngles", endValue, isRelative );
+    public GoTweenConfig localRotation( Vector3 endValue ) {
+        return vector3Prop( "localEulerAngles", endValue );
     }
 
     /// <summary>
     /// Random offsets up to shakeMagnitude, fading over the tween, every frameMod frames; the
     /// start value is put back at the end.
     /// </summary>
-    public GoTweenConfig shake( Vector3 shakeMagnitude, GoShakeType shakeType = GoShakeType.Position, int frameMod = 1 ) {
-        return Add( new ShakeTweenProperty( shakeMagnitude, shakeType, frameMod ) );
+    public GoTweenConfig shake( Vector3 shakeMagnitude, GoShakeType shakeType, int frameMod ) {
+        return Add( new ShakeTweenProperty( shakeMagnitude, frameMod ) );
     }
 
-    public GoTweenConfig setIterations( int iterations, GoLoopType loopType = GoLoopType.RestartFromBeginning ) {
+    public GoTweenConfig setIterations( int iterations, GoLoopType loopType ) {
         this.iterations = iterations;
         this.loopType = loopType;
         return this;
@@ -323,18 +322,15 @@ abstract class NamedTweenProperty : GoTweenProperty {
 }
 
 class FloatTweenProperty : NamedTweenProperty {
-    readonly float endValue;
-    readonly bool isRelative;
-    float start, end;
+    readonly float end;
+    float start;
 
-    public FloatTweenProperty( string name, float endValue, bool isRelative ) : base( name ) {
-        this.endValue = endValue;
-        this.isRelative = isRelative;
+    public FloatTweenProperty( string name, float endValue ) : base( name ) {
+        end = endValue;
     }
 
     public override void Prepare( object target ) {
         start = (float)GetValue( target );
-        end = isRelative ? start + endValue : endValue;
     }
 
     public override void Apply( object target, float t ) {
@@ -365,19 +361,16 @@ class Vector3TweenProperty : NamedTweenProperty {
 /// <summary>One axis (0 x, 1 y, 2 z) of a Vector3 property; the other axes are left as they are.</summary>
 class Vector3AxisTweenProperty : NamedTweenProperty {
     readonly int axis;
-    readonly float endValue;
-    readonly bool isRelative;
-    float start, end;
+    readonly float end;
+    float start;
 
-    public Vector3AxisTweenProperty( string name, int axis, float endValue, bool isRelative ) : base( name ) {
+    public Vector3AxisTweenProperty( string name, int axis, float endValue ) : base( name ) {
         this.axis = axis;
-        this.endValue = endValue;
-        this.isRelative = isRelative;
+        end = endValue;
     }
 
     public override void Prepare( object target ) {
         start = ( (Vector3)GetValue( target ) )[ axis ];
-        end = isRelative ? start + endValue : endValue;
     }
 
     public override void Apply( object target, float t ) {
@@ -389,38 +382,29 @@ class Vector3AxisTweenProperty : NamedTweenProperty {
 
 class ShakeTweenProperty : GoTweenProperty {
     readonly Vector3 magnitude;
-    readonly GoShakeType shakeType;
     readonly int frameMod;
     int frame;
-    Vector3 startPosition, startScale;
+    Vector3 startScale;
 
-    public ShakeTweenProperty( Vector3 magnitude, GoShakeType shakeType, int frameMod ) {
+    public ShakeTweenProperty( Vector3 magnitude, int frameMod ) {
         this.magnitude = magnitude;
-        this.shakeType = shakeType;
         this.frameMod = Math.Max( 1, frameMod );
     }
 
     public override void Prepare( object target ) {
-        Transform tr = (Transform)target;
-        startPosition = tr.localPosition;
-        startScale = tr.localScale;
+        startScale = ( (Transform)target ).localScale;
     }
 
     public override void Apply( object target, float t ) {
         Transform tr = (Transform)target;
-        bool position = ( shakeType & GoShakeType.Position ) != 0;
-        bool scale = ( shakeType & GoShakeType.Scale ) != 0;
         if ( t >= 1f ) {
-            if ( position ) tr.localPosition = startPosition;
-            if ( scale ) tr.localScale = startScale;
+            tr.localScale = startScale;
             return;
         }
         if ( frame++ % frameMod != 0 ) {
             return;
         }
-        float falloff = 1f - t;
-        if ( position ) tr.localPosition = startPosition + RandomOffset( falloff );
-        if ( scale ) tr.localScale = startScale + RandomOffset( falloff );
+        tr.localScale = startScale + RandomOffset( 1f - t );
     }
 
     Vector3 RandomOffset( float falloff ) {

@@ -68,7 +68,7 @@ public class UICamera : MonoBehaviour {
     /// Returns whether the click went through.
     /// </summary>
     public static bool Click( GameObject button ) {
-        if ( !button || !button.activeInHierarchy ) {
+        if ( !button || !button.active ) {
             return false;
         }
         Collider col = button.collider;

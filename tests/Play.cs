@@ -52,6 +52,7 @@ public static class Play {
         }
         dataDir = dataDir ?? Directory.CreateTempSubdirectory( "moto" ).FullName;
         Environment.SetEnvironmentVariable( "MOTO_DATA_DIR", dataDir );
+        UnityEngine.Random.seed = 7;
         output = new StringWriter();
         Console.SetOut( output );
         Host.Start();
@@ -66,6 +67,43 @@ public static class Play {
         string s = output.ToString();
         output.GetStringBuilder().Clear();
         return s;
+    }
+
+    /// <summary>From the menu through the moto page and the countdown to a running round on a clear road.</summary>
+    public static Game Round( string dataDir = null ) {
+        Start( dataDir );
+        Run( "click play", "click go", "wait 2", "tap", "wait 0.05" );
+        ClearRoad();
+        return Game.Instance;
+    }
+
+    /// <summary>Takes the items and NPC motos off the road ahead (a few seconds stay clear).</summary>
+    public static void ClearRoad() {
+        GameScene.Instance.DestroyGameScene();
+        Car.ClearActiveCars();
+    }
+
+    /// <summary>Rides on a road kept clear.</summary>
+    public static void Ride( float seconds ) {
+        for ( ; seconds > 0; seconds -= 0.5f ) {
+            ClearRoad();
+            Run( "wait " + Math.Min( seconds, 0.5f ) );
+        }
+    }
+
+    /// <summary>Puts an item on the road just ahead of the rider, dx to the side.</summary>
+    public static Item Place( int type, float dx = 0 ) {
+        string path = "Item/" + Global.ITEM_NAME[ type ];
+        Item item = ( (GameObject)UnityEngine.Object.Instantiate( Resources.Load( path ) ) ).GetComponent<Item>();
+        item.Place( path, type, Game.mycar_transform.position + new Vector3( dx, 0, 1.2f ) );
+        GameScene.Instance.list_items.Add( item );
+        return item;
+    }
+
+    public static List<string> Ad { get { return com.androidads.ad.TaltetixAd4Unity.calls; } }
+
+    public static bool Active( string name ) {
+        return Resources.FindObjectsOfTypeAll<Transform>().Any( t => t.name == name && t.gameObject.active );
     }
 
     public static T Find<T>( string name = null ) where T : Component {

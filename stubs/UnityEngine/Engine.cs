@@ -69,7 +69,7 @@ namespace UnityEngine {
                 go.wasActive = false;
             }
             foreach ( GameObject go in made ) {
-                if ( !go.destroyed && go.activeInHierarchy ) {
+                if ( !go.destroyed && go.active ) {
                     Activated( go );
                 }
             }
@@ -146,12 +146,12 @@ namespace UnityEngine {
             }
         }
 
-        static bool Runs( Behaviour b ) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
+        static bool Runs( Behaviour b ) { return !b.destroyed && b.enabled && b.gameObject.active; }
 
         static List<MonoBehaviour> Behaviours() {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach ( GameObject go in objects.ToArray() ) {
-                if ( go.activeInHierarchy ) {
+                if ( go.active ) {
                     foreach ( Component c in go.components ) {
                         if ( c is MonoBehaviour ) {
                             list.Add( (MonoBehaviour)c );
@@ -166,7 +166,7 @@ namespace UnityEngine {
         internal static List<Object> FindAll( Type type, bool includeInactive ) {
             List<Object> list = new List<Object>();
             foreach ( GameObject go in objects ) {
-                if ( go.destroyed || !includeInactive && !go.activeInHierarchy ) {
+                if ( go.destroyed || !includeInactive && !go.active ) {
                     continue;
                 }
                 if ( type.IsInstanceOfType( go ) ) {
@@ -223,7 +223,7 @@ namespace UnityEngine {
 
         internal static void OnComponentAdded( Component c ) {
             MonoBehaviour b = c as MonoBehaviour;
-            if ( b != null && !Deferred( c.gameObject ) && c.gameObject.activeInHierarchy ) {
+            if ( b != null && !Deferred( c.gameObject ) && c.gameObject.active ) {
                 Awake( b );
             }
         }
@@ -233,14 +233,14 @@ namespace UnityEngine {
                 b.awoken = true;
                 Call( b, "Awake", null );
             }
-            if ( b.enabled && !b.destroyed && b.gameObject.activeInHierarchy ) {
+            if ( b.enabled && !b.destroyed && b.gameObject.active ) {
                 Call( b, "OnEnable", null );
             }
         }
 
         internal static void OnEnabledChanged( Behaviour b ) {
             MonoBehaviour m = b as MonoBehaviour;
-            if ( m == null || !m.awoken || !b.gameObject.activeInHierarchy ) {
+            if ( m == null || !m.awoken || !b.gameObject.active ) {
                 return;
             }
             Call( m, b.enabled ? "OnEnable" : "OnDisable", null );
@@ -251,11 +251,11 @@ namespace UnityEngine {
             List<GameObject> tree = new List<GameObject>();
             Tree( root.transform, tree );
             foreach ( GameObject go in tree ) {
-                go.wasActive = go.activeInHierarchy;
+                go.wasActive = go.active;
             }
             change();
             foreach ( GameObject go in tree ) {
-                bool now = go.activeInHierarchy;
+                bool now = go.active;
                 if ( now == go.wasActive || Deferred( go ) ) {
                     continue;
                 }
@@ -274,7 +274,7 @@ namespace UnityEngine {
 
         static void Activated( GameObject go ) {
             foreach ( Component c in go.components.ToArray() ) {
-                if ( c is MonoBehaviour && go.activeInHierarchy ) {
+                if ( c is MonoBehaviour && go.active ) {
                     Awake( (MonoBehaviour)c );
                 }
             }
@@ -317,7 +317,7 @@ namespace UnityEngine {
                 foreach ( Component c in g.components.ToArray() ) {
                     MonoBehaviour b = c as MonoBehaviour;
                     if ( b != null && b.awoken ) {
-                        if ( b.enabled && g.activeInHierarchy ) {
+                        if ( b.enabled && g.active ) {
                             Call( b, "OnDisable", null );
                         }
                         Call( b, "OnDestroy", null );
@@ -435,13 +435,9 @@ namespace UnityEngine {
             invokes.Add( new Invocation { target = target, method = method, next = Time.time + delay, rate = rate } );
         }
 
-        internal static void CancelInvoke( MonoBehaviour target, string method ) {
-            invokes.RemoveAll( i => i.target == (object)target && ( method == null || i.method == method ) );
-        }
-
         static void RunInvokes() {
             foreach ( Invocation i in invokes.ToArray() ) {
-                if ( i.next > Time.time || !i.target.gameObject.activeInHierarchy ) {
+                if ( i.next > Time.time || !i.target.gameObject.active ) {
                     continue;
                 }
                 if ( i.rate > 0 ) {

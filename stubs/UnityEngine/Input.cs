@@ -6,41 +6,33 @@ namespace UnityEngine {
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None, Escape, Home, Menu, Space, Return, LeftArrow, RightArrow }
+    public enum KeyCode { None, Escape, Home }
 
     public struct Touch {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input {
         static List<Touch> touchList = new List<Touch>();
         static List<KeyCode> keysDown = new List<KeyCode>();
         static bool mouseDown;
-        static bool mouseHeld;
 
         public static Vector3 acceleration { get; set; }
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static int touchCount { get { return touchList.Count; } }
-        public static Touch GetTouch( int index ) { return touchList[ index ]; }
         public static bool GetKeyDown( KeyCode key ) { return keysDown.Contains( key ); }
-        public static bool GetKey( KeyCode key ) { return keysDown.Contains( key ); }
         public static bool GetMouseButtonDown( int button ) { return button == 0 && mouseDown; }
-        public static bool GetMouseButton( int button ) { return button == 0 && ( mouseDown || mouseHeld ); }
 
         /// <summary>Host: a finger touches (or stays on) the screen at the given point.</summary>
         public static void SetTouch( int fingerId, Vector2 position ) {
             int i = touchList.FindIndex( t => t.fingerId == fingerId );
-            Touch touch = new Touch { fingerId = fingerId, position = position, deltaTime = Time.deltaTime, tapCount = 1 };
+            Touch touch = new Touch { fingerId = fingerId, position = position, deltaTime = Time.deltaTime };
             touch.phase = i < 0 ? TouchPhase.Began : position.x == touchList[ i ].position.x && position.y == touchList[ i ].position.y ? TouchPhase.Stationary : TouchPhase.Moved;
             if ( i < 0 ) {
                 touchList.Add( touch );
-                mouseHeld = true;
             } else {
                 touchList[ i ] = touch;
             }
@@ -67,7 +59,6 @@ namespace UnityEngine {
             keysDown.Clear();
             mouseDown = false;
             touchList.RemoveAll( t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled );
-            mouseHeld = touchList.Count > 0;
             for ( int i = 0; i < touchList.Count; i++ ) {
                 Touch t = touchList[ i ];
                 t.phase = TouchPhase.Stationary;
@@ -87,7 +78,5 @@ namespace UnityEngine {
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get { return 0.02f; } }
-        public static float timeScale = 1;
     }
 }

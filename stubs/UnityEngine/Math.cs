@@ -8,55 +8,39 @@ namespace UnityEngine {
         public float x, y;
         public Vector2( float x, float y ) { this.x = x; this.y = y; }
         public static Vector2 zero { get { return new Vector2( 0, 0 ); } }
-        public float magnitude { get { return (float)Math.Sqrt( x * x + y * y ); } }
         public static Vector2 operator +( Vector2 a, Vector2 b ) { return new Vector2( a.x + b.x, a.y + b.y ); }
-        public static Vector2 operator -( Vector2 a, Vector2 b ) { return new Vector2( a.x - b.x, a.y - b.y ); }
         public static Vector2 operator *( Vector2 a, float d ) { return new Vector2( a.x * d, a.y * d ); }
-        public static Vector2 operator *( float d, Vector2 a ) { return new Vector2( a.x * d, a.y * d ); }
         public static implicit operator Vector3( Vector2 v ) { return new Vector3( v.x, v.y, 0 ); }
         public static implicit operator Vector2( Vector3 v ) { return new Vector2( v.x, v.y ); }
-        public override string ToString() { return string.Format( "({0:F1}, {1:F1})", x, y ); }
     }
 
     public struct Vector3 {
         public float x, y, z;
         public Vector3( float x, float y, float z ) { this.x = x; this.y = y; this.z = z; }
-        public Vector3( float x, float y ) { this.x = x; this.y = y; z = 0; }
         public static Vector3 zero { get { return new Vector3( 0, 0, 0 ); } }
         public static Vector3 one { get { return new Vector3( 1, 1, 1 ); } }
-        public static Vector3 up { get { return new Vector3( 0, 1, 0 ); } }
         public static Vector3 forward { get { return new Vector3( 0, 0, 1 ); } }
-        public static Vector3 right { get { return new Vector3( 1, 0, 0 ); } }
         public float this[ int i ] {
             get { return i == 0 ? x : i == 1 ? y : z; }
             set { if ( i == 0 ) x = value; else if ( i == 1 ) y = value; else z = value; }
         }
         public float magnitude { get { return (float)Math.Sqrt( x * x + y * y + z * z ); } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-        public static float Distance( Vector3 a, Vector3 b ) { return ( a - b ).magnitude; }
-        public static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { return a + ( b - a ) * t; }
-        public static Vector3 LerpUnclamped( Vector3 a, Vector3 b, float t ) { return a + ( b - a ) * t; }
         public static Vector3 Scale( Vector3 a, Vector3 b ) { return new Vector3( a.x * b.x, a.y * b.y, a.z * b.z ); }
-        public static Vector3 Min( Vector3 a, Vector3 b ) { return new Vector3( Math.Min( a.x, b.x ), Math.Min( a.y, b.y ), Math.Min( a.z, b.z ) ); }
-        public static Vector3 Max( Vector3 a, Vector3 b ) { return new Vector3( Math.Max( a.x, b.x ), Math.Max( a.y, b.y ), Math.Max( a.z, b.z ) ); }
         public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
         public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
-        public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
         public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
-        public static Vector3 operator *( float d, Vector3 a ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
         public static Vector3 operator /( Vector3 a, float d ) { return new Vector3( a.x / d, a.y / d, a.z / d ); }
         public static bool operator ==( Vector3 a, Vector3 b ) { return ( a - b ).magnitude < 1e-5f; }
         public static bool operator !=( Vector3 a, Vector3 b ) { return !( a == b ); }
         public override bool Equals( object o ) { return o is Vector3 && this == (Vector3)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
-        public override string ToString() { return string.Format( "({0:F1}, {1:F1}, {2:F1})", x, y, z ); }
     }
 
     /// <summary>A rotation; kept as a unit quaternion, built from and read back as Euler angles (Z, X, Y order as Unity).</summary>
     public struct Quaternion {
         public float x, y, z, w;
         public Quaternion( float x, float y, float z, float w ) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Quaternion identity { get { return new Quaternion( 0, 0, 0, 1 ); } }
 
         public static Quaternion Euler( float ex, float ey, float ez ) {
             double rx = ex * Mathf.Deg2Rad / 2, ry = ey * Mathf.Deg2Rad / 2, rz = ez * Mathf.Deg2Rad / 2;
@@ -88,24 +72,19 @@ namespace UnityEngine {
         public static Color black { get { return new Color( 0, 0, 0, 1 ); } }
         public static Color green { get { return new Color( 0, 1, 0, 1 ); } }
         public static Color operator *( float d, Color c ) { return new Color( c.r * d, c.g * d, c.b * d, c.a * d ); }
-        public static Color operator *( Color c, float d ) { return d * c; }
         public static Color operator +( Color a, Color b ) { return new Color( a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a ); }
         public static Color operator /( Color c, float d ) { return new Color( c.r / d, c.g / d, c.b / d, c.a / d ); }
-        public override string ToString() { return string.Format( "RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a ); }
     }
 
     public struct Bounds {
         public Vector3 center;
         public Vector3 extents;
         public Bounds( Vector3 center, Vector3 size ) { this.center = center; extents = size / 2; }
-        public Vector3 size { get { return extents * 2; } set { extents = value / 2; } }
+        public Vector3 size { get { return extents * 2; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
         public bool Intersects( Bounds o ) {
             return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-        }
-        public bool Contains( Vector3 p ) {
-            return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         }
     }
 
@@ -118,36 +97,22 @@ namespace UnityEngine {
 
     public struct RaycastHit {
         public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Mathf {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
         public static float Abs( float f ) { return Math.Abs( f ); }
-        public static int Abs( int i ) { return Math.Abs( i ); }
         public static float Sqrt( float f ) { return (float)Math.Sqrt( f ); }
         public static float Pow( float f, float p ) { return (float)Math.Pow( f, p ); }
-        public static float Sin( float f ) { return (float)Math.Sin( f ); }
-        public static float Cos( float f ) { return (float)Math.Cos( f ); }
         public static float Min( float a, float b ) { return a < b ? a : b; }
         public static float Max( float a, float b ) { return a > b ? a : b; }
-        public static int Min( int a, int b ) { return a < b ? a : b; }
-        public static int Max( int a, int b ) { return a > b ? a : b; }
         public static float Clamp( float v, float min, float max ) { return v < min ? min : v > max ? max : v; }
         public static int Clamp( int v, int min, int max ) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01( float v ) { return Clamp( v, 0, 1 ); }
-        public static float Lerp( float a, float b, float t ) { return a + ( b - a ) * Clamp01( t ); }
         public static float Repeat( float t, float length ) { return t - (float)Math.Floor( t / length ) * length; }
-        public static float PingPong( float t, float length ) { t = Repeat( t, length * 2 ); return length - Math.Abs( t - length ); }
-        public static float Sign( float f ) { return f >= 0 ? 1 : -1; }
-        public static int RoundToInt( float f ) { return (int)Math.Round( f ); }
-        public static int FloorToInt( float f ) { return (int)Math.Floor( f ); }
-        public static int CeilToInt( float f ) { return (int)Math.Ceiling( f ); }
     }
 
     public static class Random {

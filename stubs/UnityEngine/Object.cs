@@ -17,7 +17,6 @@ namespace UnityEngine {
         string _name;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return id; }
 
         static bool IsNull( Object o ) { return (object)o == null || o.destroyed; }
         public static implicit operator bool( Object o ) { return !IsNull( o ); }
@@ -39,14 +38,6 @@ namespace UnityEngine {
         public static Object Instantiate( Object original ) {
             return Engine.Instantiate( original );
         }
-        public static Object Instantiate( Object original, Vector3 position, Quaternion rotation ) {
-            Object o = Engine.Instantiate( original );
-            Transform t = o is GameObject ? ( (GameObject)o ).transform : ( (Component)o ).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return o;
-        }
-        public static T Instantiate<T>( T original ) where T : Object { return (T)Engine.Instantiate( original ); }
 
         /// <summary>Destroys at the end of the frame (or after the delay), as Unity does.</summary>
         public static void Destroy( Object obj, float t = 0 ) { Engine.Destroy( obj, t ); }
@@ -62,7 +53,6 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType( typeof( T ) ); }
         public static Object[] FindObjectsOfType( Type type ) { return Engine.FindAll( type, false ).ToArray(); }
     }
 
@@ -77,7 +67,6 @@ namespace UnityEngine {
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this( "New Game Object" ) { }
         public GameObject( string name ) {
             this.name = name;
             _transform = new Transform();
@@ -85,23 +74,16 @@ namespace UnityEngine {
             components.Add( _transform );
             Engine.Register( this );
         }
-        public GameObject( string name, params Type[] types ) : this( name ) {
-            foreach ( Type t in types ) {
-                AddComponent( t );
-            }
-        }
 
         public Transform transform { get { return _transform; } internal set { _transform = value; } }
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return activeSelfFlag; } }
-        public bool activeInHierarchy {
-            get { return activeSelfFlag && !destroyed && ( _transform.parent == null || _transform.parent.gameObject.activeInHierarchy ); }
-        }
-        /// <summary>Unity 3's flag: reads and sets this object only.</summary>
-        public bool active { get { return activeInHierarchy; } set { SetActive( value ); } }
-
-        public void SetActive( bool value ) {
-            Engine.ChangeActivity( this, () => activeSelfFlag = value );
+        /// <summary>
+        /// Unity 3's flag: an object is active when its own flag is set, whatever its parent's;
+        /// setting it changes this object only (SetActiveRecursively changes the whole tree).
+        /// </summary>
+        public bool active {
+            get { return activeSelfFlag && !destroyed; }
+            set { Engine.ChangeActivity( this, () => activeSelfFlag = value ); }
         }
         public void SetActiveRecursively( bool value ) {
             Engine.ChangeActivity( this, () => SetAll( _transform, value ) );
@@ -131,21 +113,14 @@ namespace UnityEngine {
             return null;
         }
         public T GetComponent<T>() where T : Component { return (T)GetComponent( typeof( T ) ); }
-        public T GetComponentInChildren<T>() where T : Component {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[ 0 ] : null;
-        }
         public T[] GetComponentsInChildren<T>( bool includeInactive = false ) where T : Component {
             List<T> list = new List<T>();
             Collect( _transform, list, includeInactive );
             return list.ToArray();
         }
         static void Collect<T>( Transform t, List<T> list, bool includeInactive ) where T : Component {
-            if ( !includeInactive && !t.gameObject.activeInHierarchy ) {
-                return;
-            }
             foreach ( Component c in t.gameObject.components ) {
-                if ( c is T && !c.destroyed ) {
+                if ( c is T && !c.destroyed && ( includeInactive || t.gameObject.active ) ) {
                     list.Add( (T)c );
                 }
             }
@@ -166,19 +141,15 @@ namespace UnityEngine {
                 Debug.LogError( "SendMessage " + methodName + " has no receiver on " + name );
             }
         }
-        public void SendMessage( string methodName, SendMessageOptions options ) { SendMessage( methodName, null, options ); }
 
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         /// <summary>An active object by name, or by a path "a/b" from a root object.</summary>
         public static GameObject Find( string name ) {
             string[] parts = name.Trim( '/' ).Split( '/' );
             foreach ( GameObject go in Engine.Objects ) {
-                if ( go.name != parts[ parts.Length - 1 ] || !go.activeInHierarchy ) {
+                if ( go.name != parts[ parts.Length - 1 ] || !go.active ) {
                     continue;
                 }
                 Transform t = go.transform;
@@ -199,7 +170,7 @@ namespace UnityEngine {
             return all.Length > 0 ? all[ 0 ] : null;
         }
         public static GameObject[] FindGameObjectsWithTag( string tag ) {
-            return Engine.Objects.FindAll( go => go.tag == tag && go.activeInHierarchy ).ToArray();
+            return Engine.Objects.FindAll( go => go.tag == tag && go.active ).ToArray();
         }
     }
 
@@ -208,17 +179,10 @@ namespace UnityEngine {
         public GameObject gameObject { get { return go; } internal set { go = value; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public Component GetComponent( Type type ) { return go.GetComponent( type ); }
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>( bool includeInactive = false ) where T : Component { return go.GetComponentsInChildren<T>( includeInactive ); }
-        public void SendMessage( string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver ) { go.SendMessage( methodName, value, options ); }
         public Collider collider { get { return go.collider; } }
         public Renderer renderer { get { return go.renderer; } }
-        public Rigidbody rigidbody { get { return go.rigidbody; } }
-        public Animation animation { get { return go.animation; } }
-        public Camera camera { get { return go.camera; } }
     }
 
     public class Behaviour : Component {
@@ -239,11 +203,7 @@ namespace UnityEngine {
         internal bool awoken;
         internal bool started;
 
-        public void Invoke( string methodName, float time ) { Engine.AddInvoke( this, methodName, time, -1 ); }
         public void InvokeRepeating( string methodName, float time, float repeatRate ) { Engine.AddInvoke( this, methodName, time, repeatRate ); }
-        public void CancelInvoke() { Engine.CancelInvoke( this, null ); }
-        public void CancelInvoke( string methodName ) { Engine.CancelInvoke( this, methodName ); }
-        public static void print( object message ) { Debug.Log( message ); }
     }
 
     public class Transform : Component, IEnumerable {
@@ -299,6 +259,5 @@ namespace UnityEngine {
             return t;
         }
         public Transform FindChild( string path ) { return Find( path ); }
-        public void Translate( Vector3 v ) { position += v; }
     }
 }

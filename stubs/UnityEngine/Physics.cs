@@ -2,12 +2,11 @@
 // velocity the frame loop applies, and ray casts against enabled colliders.
 namespace UnityEngine {
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
 
     public class Collider : Component {
         bool _enabled = true;
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
-        public bool isTrigger;
         /// <summary>World bounds: the object's position plus the centre, the size times the scale.</summary>
         public Bounds bounds {
             get {
@@ -46,23 +45,15 @@ namespace UnityEngine {
         public Vector3 velocity;
         public float mass = 1;
         public float drag;
-        public bool isKinematic;
         public bool useGravity = true;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 position { get { return transform.position; } }
         public void MovePosition( Vector3 position ) { transform.position = position; }
-        public void AddForce( Vector3 force, ForceMode mode = ForceMode.Force ) {
-            switch ( mode ) {
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-            }
-        }
+        public void AddForce( Vector3 force, ForceMode mode ) { velocity += force / mass; }
 
         /// <summary>One physics step: move by the velocity, slowed by the drag.</summary>
         internal void Step( float dt ) {
-            if ( isKinematic || velocity == Vector3.zero ) {
+            if ( velocity == Vector3.zero ) {
                 return;
             }
             transform.position += velocity * dt;
@@ -84,7 +75,6 @@ namespace UnityEngine {
                     best = d;
                     found = true;
                     hit.collider = c;
-                    hit.distance = d;
                     hit.point = ray.GetPoint( d );
                 }
             }

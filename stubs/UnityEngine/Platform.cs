@@ -10,7 +10,6 @@ using System.Text.Json;
 namespace UnityEngine {
 
     public static class Debug {
-        public static void Log( object message ) { Console.WriteLine( message ); }
         public static void LogWarning( object message ) { Console.WriteLine( "warning: " + message ); }
         public static void LogError( object message ) { Console.WriteLine( "error: " + message ); }
     }
@@ -63,7 +62,6 @@ namespace UnityEngine {
         public static void SetInt( string key, int value ) { Data.ints[ key ] = value; }
         public static void SetFloat( string key, float value ) { Data.floats[ key ] = value; }
         public static void SetString( string key, string value ) { Data.strings[ key ] = value; }
-        public static bool HasKey( string key ) { return Data.ints.ContainsKey( key ) || Data.floats.ContainsKey( key ) || Data.strings.ContainsKey( key ); }
         public static void DeleteAll() { store = new Store(); }
         public static void Save() { File.WriteAllText( FilePath, JsonSerializer.Serialize( Data ) ); }
     }
@@ -100,8 +98,6 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static Object Load( string path, Type type ) { Object o = Load( path ); return type.IsInstanceOfType( o ) ? o : null; }
-        public static T Load<T>( string path ) where T : Object { return Load( path ) as T; }
         /// <summary>Every object of the type in the loaded level, inactive ones too.</summary>
         public static T[] FindObjectsOfTypeAll<T>() where T : Object {
             return Engine.FindAll( typeof( T ), true ).ConvertAll( o => (T)o ).ToArray();

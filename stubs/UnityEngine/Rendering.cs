@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-    public enum PlayMode { StopSameLayer, StopAll }
+    public enum PlayMode { StopSameLayer }
 
     public class Shader : Object {
         public static Shader Find( string name ) {
@@ -27,12 +27,9 @@ namespace UnityEngine {
             colors = new Dictionary<string, Color>( source.colors );
             offsets = new Dictionary<string, Vector2>( source.offsets );
         }
-        public Color color { get { return GetColor( "_Color" ); } set { SetColor( "_Color", value ); } }
+        public Color color { set { SetColor( "_Color", value ); } }
         public void SetColor( string property, Color color ) { colors[ property ] = color; }
-        public Color GetColor( string property ) { Color c; return colors.TryGetValue( property, out c ) ? c : Color.white; }
         public void SetTextureOffset( string property, Vector2 offset ) { offsets[ property ] = offset; }
-        public Vector2 GetTextureOffset( string property ) { Vector2 v; return offsets.TryGetValue( property, out v ) ? v : Vector2.zero; }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset( "_MainTex" ); } set { SetTextureOffset( "_MainTex", value ); } }
     }
 
     public class Renderer : Component {
@@ -42,10 +39,8 @@ namespace UnityEngine {
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public Material sharedMaterial {
-            get { return shared.Length > 0 ? shared[ 0 ] : null; }
             set { shared = new[] { value }; ownCopies = false; }
         }
-        public Material[] sharedMaterials { get { return shared; } set { shared = value; ownCopies = false; } }
         /// <summary>The first time it is read, the renderer gets its own copies of its materials.</summary>
         public Material[] materials {
             get {
@@ -57,11 +52,9 @@ namespace UnityEngine {
                 }
                 return (Material[])shared.Clone();
             }
-            set { shared = value; ownCopies = true; }
         }
         public Material material {
             get { Material[] m = materials; return m.Length > 0 ? m[ 0 ] : null; }
-            set { materials = new[] { value }; }
         }
 
         internal void AfterClone() {
@@ -140,7 +133,6 @@ namespace UnityEngine {
             return true;
         }
         public bool Play( string name, PlayMode mode ) { return Play( name ); }
-        public void Stop() { current = null; }
         public bool IsPlaying( string name ) { return current != null && current == name; }
         public bool isPlaying { get { return current != null; } }
 
