@@ -15,12 +15,10 @@ namespace IceEngine.Interfaces {
         string[] ListNotificationInterests();
         void HandleNotification( INotification notification );
         void OnRegister();
-        void OnRemove();
     }
 
     public interface IFacade {
         void RegisterMediator( IMediator mediator );
-        IMediator RemoveMediator( string mediatorName );
         void SendNotification( string notificationName, object body = null );
     }
 }
@@ -32,13 +30,9 @@ namespace IceEngine.Patterns {
         public string Name { get; private set; }
         public object Body { get; private set; }
 
-        public Notification( string name, object body = null ) {
+        public Notification( string name, object body ) {
             Name = name;
             Body = body;
-        }
-
-        public override string ToString() {
-            return "Notification " + Name + ( Body == null ? "" : " (" + Body + ")" );
         }
     }
 
@@ -55,7 +49,6 @@ namespace IceEngine.Patterns {
 
         public virtual void HandleNotification( INotification notification ) { }
         public virtual void OnRegister() { }
-        public virtual void OnRemove() { }
     }
 
     public class Facade : IFacade {
@@ -75,18 +68,9 @@ namespace IceEngine.Patterns {
 
         /// <summary>A mediator under a name already taken replaces the old one.</summary>
         public void RegisterMediator( IMediator mediator ) {
-            RemoveMediator( mediator.MediatorName );
+            mediators.RemoveAll( m => m.MediatorName == mediator.MediatorName );
             mediators.Add( mediator );
             mediator.OnRegister();
-        }
-
-        public IMediator RemoveMediator( string mediatorName ) {
-            IMediator old = mediators.Find( m => m.MediatorName == mediatorName );
-            if ( old != null ) {
-                mediators.Remove( old );
-                old.OnRemove();
-            }
-            return old;
         }
 
         public void SendNotification( string notificationName, object body = null ) {

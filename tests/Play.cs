@@ -43,6 +43,13 @@ public static class Play {
 
     /// <summary>Fresh statics, a new data folder unless one is given, then the menu.</summary>
     public static string Start( string dataDir = null ) {
+        dataDir = Reset( dataDir );
+        Host.Start();
+        return dataDir;
+    }
+
+    /// <summary>Fresh statics and a data folder, as a new process would have them.</summary>
+    public static string Reset( string dataDir = null ) {
         if ( pristine == null ) {
             pristine = Statics().Select( f => new KeyValuePair<FieldInfo, object>( f, Copy( f.GetValue( null ) ) ) ).ToList();
         } else {
@@ -55,7 +62,6 @@ public static class Play {
         UnityEngine.Random.seed = 7;
         output = new StringWriter();
         Console.SetOut( output );
-        Host.Start();
         return dataDir;
     }
 

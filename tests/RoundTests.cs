@@ -7,6 +7,16 @@ public class RoundTests {
 
     static Vector3 Rider { get { return Game.mycar_transform.position; } }
 
+    /// <summary>A prop in the hand and an NPC moto 30 ahead in the rider's line.</summary>
+    static NpcCar AimAtMoto( int prop ) {
+        Play.Place( prop );
+        Play.Run( "wait 0.2" );
+        NpcCar npc = Array.Find( Resources.FindObjectsOfTypeAll<NpcCar>(), c => c.gameObject.active );
+        npc.transform.position = new Vector3( Rider.x, npc.transform.position.y, Rider.z + 30 );
+        Play.Run( "wait 0.05" );
+        return npc;
+    }
+
     [Fact]
     public void RoundStartsWithTheCountdownAndATapStartsTheRunAndTheMusic() {
         Play.Start();
@@ -146,11 +156,7 @@ public class RoundTests {
     [Fact]
     public void APropThrownAtAMotoInLineSinksAndDarkensItAndCountsTheKill() {
         Game game = Play.Round();
-        Play.Place( Item.KNIFE );
-        Play.Run( "wait 0.2" );
-        NpcCar npc = Array.Find( Resources.FindObjectsOfTypeAll<NpcCar>(), c => c.gameObject.active );
-        npc.transform.position = new Vector3( Rider.x, npc.transform.position.y, Rider.z + 30 );
-        Play.Run( "wait 0.05" );
+        NpcCar npc = AimAtMoto( Item.KNIFE );
         Assert.Equal( Game.RACER_STATE.SIGHTING, game.racerStateInRun );
         Assert.Same( npc.transform, Game.sight.MoveTarget );
         Assert.Equal( "Throw to the NPCMoto in a line", Play.Label( "content" ) );
@@ -190,12 +196,21 @@ public class RoundTests {
         Play.Ride( Global.COMBOS_TIME + 0.1f );
         Assert.Equal( 1, game.CombosTimes );
         Play.ClearRoad();
-        Play.Place( Item.STICK );
-        Play.Run( "wait 0.2" );
-        NpcCar npc = Array.Find( Resources.FindObjectsOfTypeAll<NpcCar>(), c => c.gameObject.active );
-        npc.transform.position = new Vector3( Rider.x, npc.transform.position.y, Rider.z + 30 );
-        Play.Run( "wait 0.05", "tap" );
+        AimAtMoto( Item.STICK );
+        Play.Run( "tap" );
         Assert.Equal( 2, game.CombosTimes );
+    }
+
+    [Fact]
+    public void ARestartWhileABombPlaysGivesEveryBombBack() {
+        Game game = Play.Round();
+        int bombs = game.bombList.Count;
+        AimAtMoto( Item.BOTTLE );
+        Play.Run( "tap", "wait 0.65" );
+        Assert.Equal( bombs - 1, game.bombList.Count );
+        game.RestartGame();
+        Assert.Equal( bombs, game.bombList.Count );
+        Assert.All( game.bombList, b => Assert.True( b.active ) );
     }
 
     [Fact]

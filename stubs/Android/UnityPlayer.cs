@@ -17,9 +17,5 @@ namespace com.unity3d.player {
     }
 
     /// <summary>The game's Android activity.</summary>
-    public class UnityPlayerActivity {
-        public override string ToString() {
-            return "UnityPlayerActivity";
-        }
-    }
+    public class UnityPlayerActivity { }
 }

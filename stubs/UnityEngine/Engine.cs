@@ -17,7 +17,7 @@ namespace UnityEngine {
         static Dictionary<string, Action> levels = new Dictionary<string, Action>();
         static List<GameObject> pendingAwake;
         static List<Invocation> invokes = new List<Invocation>();
-        static List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
+        static List<Object> destroyQueue = new List<Object>();
         static string pendingLevel;
         static bool inFrame;
         static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -123,11 +123,10 @@ namespace UnityEngine {
             foreach ( Animation a in FindAll( typeof( Animation ), false ) ) {
                 a.Advance( FrameTime );
             }
-            foreach ( KeyValuePair<float, Object> d in destroyQueue.ToArray() ) {
-                if ( d.Key <= Time.time ) {
-                    destroyQueue.Remove( d );
-                    DestroyNow( d.Value );
-                }
+            Object[] doomed = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach ( Object d in doomed ) {
+                DestroyNow( d );
             }
             Input.EndFrame();
             inFrame = false;
@@ -287,9 +286,9 @@ namespace UnityEngine {
             }
         }
 
-        internal static void Destroy( Object obj, float delay ) {
+        internal static void Destroy( Object obj ) {
             if ( (object)obj != null ) {
-                destroyQueue.Add( new KeyValuePair<float, Object>( Time.time + delay, obj ) );
+                destroyQueue.Add( obj );
             }
         }
 
@@ -339,7 +338,7 @@ namespace UnityEngine {
 
         /// <summary>Copies a GameObject tree with its components; references inside the tree point at the copies.</summary>
         internal static Object Instantiate( Object original ) {
-            GameObject source = original as GameObject ?? ( (Component)original ).gameObject;
+            GameObject source = (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>();
             List<GameObject> made = new List<GameObject>();
             GameObject copy = null;
@@ -352,7 +351,7 @@ namespace UnityEngine {
                 }
             } );
             copy.name = source.name + "(Clone)";
-            return original is GameObject ? copy : (Object)map[ original ];
+            return copy;
         }
 
         static Transform CloneTree( Transform t, Transform parent, Dictionary<object, object> map, List<GameObject> made ) {

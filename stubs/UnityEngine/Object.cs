@@ -2,7 +2,6 @@
 // MonoBehaviour and Transform. Objects live in the loaded level kept by Engine; script messages
 // (Awake, Start, Update, ...) are called by reflection as Unity does.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -39,8 +38,8 @@ namespace UnityEngine {
             return Engine.Instantiate( original );
         }
 
-        /// <summary>Destroys at the end of the frame (or after the delay), as Unity does.</summary>
-        public static void Destroy( Object obj, float t = 0 ) { Engine.Destroy( obj, t ); }
+        /// <summary>Destroys at the end of the frame, as Unity does.</summary>
+        public static void Destroy( Object obj ) { Engine.Destroy( obj ); }
         public static void DestroyImmediate( Object obj ) { Engine.DestroyNow( obj ); }
         public static void DontDestroyOnLoad( Object obj ) {
             GameObject go = obj as GameObject ?? ( (Component)obj ).gameObject;
@@ -75,8 +74,7 @@ namespace UnityEngine {
             Engine.Register( this );
         }
 
-        public Transform transform { get { return _transform; } internal set { _transform = value; } }
-        public GameObject gameObject { get { return this; } }
+        public Transform transform { get { return _transform; } }
         /// <summary>
         /// Unity 3's flag: an object is active when its own flag is set, whatever its parent's;
         /// setting it changes this object only (SetActiveRecursively changes the whole tree).
@@ -113,24 +111,24 @@ namespace UnityEngine {
             return null;
         }
         public T GetComponent<T>() where T : Component { return (T)GetComponent( typeof( T ) ); }
-        public T[] GetComponentsInChildren<T>( bool includeInactive = false ) where T : Component {
+        public T[] GetComponentsInChildren<T>() where T : Component {
             List<T> list = new List<T>();
-            Collect( _transform, list, includeInactive );
+            Collect( _transform, list );
             return list.ToArray();
         }
-        static void Collect<T>( Transform t, List<T> list, bool includeInactive ) where T : Component {
+        static void Collect<T>( Transform t, List<T> list ) where T : Component {
             foreach ( Component c in t.gameObject.components ) {
-                if ( c is T && !c.destroyed && ( includeInactive || t.gameObject.active ) ) {
+                if ( c is T && !c.destroyed && t.gameObject.active ) {
                     list.Add( (T)c );
                 }
             }
             foreach ( Transform child in t.children ) {
-                Collect( child, list, includeInactive );
+                Collect( child, list );
             }
         }
 
         /// <summary>Calls the named method on every behaviour of this object that has it.</summary>
-        public void SendMessage( string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver ) {
+        public void SendMessage( string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver ) {
             bool received = false;
             foreach ( Component c in components.ToArray() ) {
                 if ( c is MonoBehaviour && !c.destroyed ) {
@@ -180,7 +178,7 @@ namespace UnityEngine {
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>( bool includeInactive = false ) where T : Component { return go.GetComponentsInChildren<T>( includeInactive ); }
+        public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
         public Collider collider { get { return go.collider; } }
         public Renderer renderer { get { return go.renderer; } }
     }
@@ -206,7 +204,7 @@ namespace UnityEngine {
         public void InvokeRepeating( string methodName, float time, float repeatRate ) { Engine.AddInvoke( this, methodName, time, repeatRate ); }
     }
 
-    public class Transform : Component, IEnumerable {
+    public class Transform : Component {
         internal readonly List<Transform> children = new List<Transform>();
         Transform _parent;
         Vector3 _localPosition;
@@ -230,7 +228,6 @@ namespace UnityEngine {
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild( int i ) { return children[ i ]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
         public Vector3 position {
@@ -243,7 +240,7 @@ namespace UnityEngine {
             set { _localEuler = _parent == null ? value : value - _parent.eulerAngles; }
         }
         public Quaternion localRotation { get { return Quaternion.Euler( _localEuler ); } set { _localEuler = value.eulerAngles; } }
-        public Quaternion rotation { get { return Quaternion.Euler( eulerAngles ); } set { eulerAngles = value.eulerAngles; } }
+        public Quaternion rotation { get { return Quaternion.Euler( eulerAngles ); } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
         public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale( _parent.lossyScale, _localScale ); } }
 

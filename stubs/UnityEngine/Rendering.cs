@@ -30,6 +30,7 @@ namespace UnityEngine {
         public Color color { set { SetColor( "_Color", value ); } }
         public void SetColor( string property, Color color ) { colors[ property ] = color; }
         public void SetTextureOffset( string property, Vector2 offset ) { offsets[ property ] = offset; }
+        public Vector2 GetTextureOffset( string property ) { Vector2 v; return offsets.TryGetValue( property, out v ) ? v : Vector2.zero; }
     }
 
     public class Renderer : Component {
@@ -39,6 +40,7 @@ namespace UnityEngine {
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public Material sharedMaterial {
+            get { return shared.Length > 0 ? shared[ 0 ] : null; }
             set { shared = new[] { value }; ownCopies = false; }
         }
         /// <summary>The first time it is read, the renderer gets its own copies of its materials.</summary>
