@@ -23,7 +23,7 @@ public class TaltetixRank : MonoBehaviour {
                                 Action<List<TaltetixRankItem>> onSuccess, Action<string> onFail ) {
         try {
             List<TaltetixRankItem> items = Read( board ).OrderByDescending( i => i.score )
-                .Skip( Math.Max( 0, start ) ).Take( count < 0 ? int.MaxValue : count ).ToList();
+                .Skip( start ).Take( count ).ToList();
             Reply( () => { if ( onSuccess != null ) onSuccess( items ); } );
         } catch ( Exception e ) when ( e is IOException || e is UnauthorizedAccessException || e is JsonException ) {
             Reply( () => { if ( onFail != null ) onFail( e.Message ); } );
@@ -36,9 +36,7 @@ public class TaltetixRank : MonoBehaviour {
         try {
             List<TaltetixRankItem> items = Read( board );
             items.Add( item );
-            string path = PathOf( board );
-            Directory.CreateDirectory( Path.GetDirectoryName( path ) );
-            File.WriteAllText( path, JsonMapper.ToJson( items ) );
+            File.WriteAllText( PathOf( board ), JsonMapper.ToJson( items ) );
             int place = items.Count( i => i.score > item.score ) + 1;
             Reply( () => { if ( onSuccess != null ) onSuccess( place.ToString() ); } );
         } catch ( Exception e ) when ( e is IOException || e is UnauthorizedAccessException || e is JsonException ) {

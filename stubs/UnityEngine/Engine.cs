@@ -360,7 +360,6 @@ namespace UnityEngine {
             made.Add( go );
             map[ src ] = go;
             go.tag = src.tag;
-            go.layer = src.layer;
             go.activeSelfFlag = src.activeSelfFlag;
             go.transform.parent = parent;
             go.transform.localPosition = t.localPosition;

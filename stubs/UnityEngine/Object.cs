@@ -64,7 +64,6 @@ namespace UnityEngine {
         Transform _transform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject( string name ) {
             this.name = name;

@@ -56,9 +56,9 @@ namespace UnityEngine {
             }
         }
 
-        public static int GetInt( string key, int defaultValue = 0 ) { int v; return Data.ints.TryGetValue( key, out v ) ? v : defaultValue; }
-        public static float GetFloat( string key, float defaultValue = 0 ) { float v; return Data.floats.TryGetValue( key, out v ) ? v : defaultValue; }
-        public static string GetString( string key, string defaultValue = "" ) { string v; return Data.strings.TryGetValue( key, out v ) ? v : defaultValue; }
+        public static int GetInt( string key, int defaultValue ) { int v; return Data.ints.TryGetValue( key, out v ) ? v : defaultValue; }
+        public static float GetFloat( string key, float defaultValue ) { float v; return Data.floats.TryGetValue( key, out v ) ? v : defaultValue; }
+        public static string GetString( string key, string defaultValue ) { string v; return Data.strings.TryGetValue( key, out v ) ? v : defaultValue; }
         public static void SetInt( string key, int value ) { Data.ints[ key ] = value; }
         public static void SetFloat( string key, float value ) { Data.floats[ key ] = value; }
         public static void SetString( string key, string value ) { Data.strings[ key ] = value; }
@@ -186,12 +186,8 @@ namespace UnityEngine {
         public void CallStatic( string method, params object[] args ) { Invoke( null, method, args ); }
         public T CallStatic<T>( string method, params object[] args ) { return (T)Invoke( null, method, args ); }
         public T GetStatic<T>( string field ) {
-            MemberInfo[] members = type.GetMember( field, BindingFlags.Public | BindingFlags.Static );
-            object value = members[ 0 ] is FieldInfo ? ( (FieldInfo)members[ 0 ] ).GetValue( null ) : ( (PropertyInfo)members[ 0 ] ).GetValue( null );
-            if ( typeof( T ) == typeof( AndroidJavaObject ) ) {
-                return (T)(object)new AndroidJavaObject { type = value.GetType(), instance = value };
-            }
-            return (T)value;
+            object value = type.GetField( field, BindingFlags.Public | BindingFlags.Static ).GetValue( null );
+            return (T)(object)new AndroidJavaObject { type = value.GetType(), instance = value };
         }
     }
 }
