@@ -84,6 +84,8 @@ public static class UiBuilder {
         HandDlg hand = BuildHand( r );
         Loading loading = BuildLoading( r );
 
+        notEnoughGold.gameObject.SetActiveRecursively( false );
+        option.gameObject.SetActiveRecursively( false );
         help.gameObject.SetActiveRecursively( false );
         selectCar.gameObject.SetActiveRecursively( false );
         rank.gameObject.SetActiveRecursively( false );
