@@ -68,7 +68,7 @@ public class RoundTests {
     public void NitroSpeedsUpBurnsGasSetsTheMultiplierAndReleasingSlowsBack() {
         Game game = Play.Round();
         float cap = game.NitrogenTimeCap;
-        Play.Run( "hold" );
+        Assert.Contains( "[sound] play run (loop)", Play.Run( "hold" ) );
         Play.Ride( 2 );
         Assert.True( Game.moveSpeed.z > 45, "speed " + Game.moveSpeed.z );
         Assert.True( game.nitrogenTime < cap - 1.5f );
@@ -77,7 +77,7 @@ public class RoundTests {
         int factor = (int)( ( Game.moveSpeed.z - Global.START_CAR_SPEED.z ) / Global.SCORE_MULTI_STEP[ 0 ] );
         Assert.Equal( factor, Global.m_scoreMultiFactor );
         Assert.Equal( 10 - factor, Play.Find<UISpriteAnimation>( "ScoreTimes" ).currentFrame );
-        Play.Run( "release" );
+        Assert.Contains( "[sound] stop run", Play.Run( "release" ) );
         Play.Ride( 2.5f );
         Assert.Equal( Global.START_CAR_SPEED.z, Game.moveSpeed.z );
         Assert.False( Play.Active( "SpeedLine" ) || Play.Active( "gas1" ) );
@@ -256,6 +256,15 @@ public class RoundTests {
         Assert.Contains( LocalDB.rankList, r => r.score == score && r.data == OverDlg.PLAYER_NAME );
         Play.Run( "wait 0.1" );
         Assert.Contains( "\"score\":" + score + ".0", System.IO.File.ReadAllText( System.IO.Path.Combine( dir, "rank_Scores.json" ) ) );
+
+        OverDlg over = Play.Find<OverDlg>();
+        PauseDlg popup = Play.Find<PauseDlg>();
+        popup.Show( over.gameObject );
+        Assert.False( Play.Find<BoxCollider>( "restart" ).enabled );
+        over.Hide();
+        popup.Hide();
+        Assert.True( Play.Active( "DlgOver" ) && Play.Find<BoxCollider>( "restart" ).enabled );
+        Assert.Single( LocalDB.rankList );
 
         Play.Run( "tilt 0", "click restart", "wait 2" );
         Assert.False( Play.Active( "DlgOver" ) );
