@@ -14,9 +14,7 @@ public class TaltetixRankItem {
     public double score;
 }
 
-public class TaltetixRank : MonoBehaviour {
-    static TaltetixRank runner;
-    readonly List<KeyValuePair<int, Action>> replies = new List<KeyValuePair<int, Action>>();
+public static class TaltetixRank {
 
     /// <summary>The board's items by score, best first, from start, at most count.</summary>
     public static void GetRank( string board, int start, int count, int unused,
@@ -58,26 +56,6 @@ public class TaltetixRank : MonoBehaviour {
     }
 
     static void Reply( Action reply ) {
-        if ( !runner ) {
-            GameObject go = new GameObject( "TaltetixRank" );
-            DontDestroyOnLoad( go );
-            runner = go.AddComponent<TaltetixRank>();
-        }
-        runner.replies.Add( new KeyValuePair<int, Action>( Time.frameCount, reply ) );
-    }
-
-    void Update() {
-        // Only replies to requests of earlier frames; a reply may send new requests.
-        List<Action> due = new List<Action>();
-        replies.RemoveAll( r => {
-            if ( r.Key < Time.frameCount ) {
-                due.Add( r.Value );
-                return true;
-            }
-            return false;
-        } );
-        foreach ( Action a in due ) {
-            a();
-        }
+        IceEngine.Utils.NextFrame.Run( reply );
     }
 }
