@@ -27,10 +27,6 @@ public class Item : MonoBehaviour {
         set { type = value; }
     }
 
-    public string PrefabPath {
-        get { return prefabPath; }
-    }
-
     /// <summary>
     /// Puts the item (new or taken from the pool of prefabPath) on the road as the given type.
     /// </summary>
