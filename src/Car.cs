@@ -33,7 +33,8 @@ public class Car : MonoBehaviour {
     }
 
     /// <summary>
-    /// Moves each active moto forward by its speed and drops those behind minZ.
+    /// Moves each active moto forward by its speed and drops those behind minZ; a hit one stays
+    /// until its sink has ended.
     /// </summary>
     public static void UpdateActiveCars(float minZ) {
         List<Car> cars = ActiveCars;
@@ -46,7 +47,7 @@ public class Car : MonoBehaviour {
             }
             Transform trans = car.transform;
             trans.position += new Vector3(0, 0, car.Speed * Time.deltaTime);
-            if (trans.position.z < minZ) {
+            if (trans.position.z < minZ && !(car.IsCollider && Go.tweensWithTarget(trans).Count > 0)) {
                 cars.RemoveAt(i);
                 car.Recycle();
             }

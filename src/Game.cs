@@ -1367,6 +1367,8 @@ public class Game : MonoBehaviour {
         //清空0
         Global.m_score = 0;
         Global.m_distance = 0;
+        Global.m_scoreMultiFactor = 1;
+        pre0SenseX = pre1SenseX = pre2SenseX = 0;
 
 		Global.propsType = -1;
 		racerStateInRun = RACER_STATE.NOPROPS;
@@ -1390,6 +1392,7 @@ public class Game : MonoBehaviour {
         for (int i = removedBombList.Count - 1; i >= 0; --i) {
         	bombList.Add(removedBombList[i]);
         }
+        removedBombList.Clear();
         for (int i = bombList.Count - 1; i >= 0; --i) {
         	bombList[i].SetActiveRecursively(true);
         	bombList[i].GetComponent<ParticleEmitter>().emit = false;

@@ -30,6 +30,11 @@ public class Go : MonoBehaviour {
         return tween;
     }
 
+    /// <summary>The target's running tweens.</summary>
+    public static List<GoTween> tweensWithTarget( object target ) {
+        return _tweens == null ? new List<GoTween>() : _tweens.FindAll( t => !t.isDone && ReferenceEquals( t.target, target ) );
+    }
+
     /// <summary>Removes the target's tweens without completing them.</summary>
     public static void killAllTweensWithTarget( object target ) {
         if ( _tweens == null ) {

@@ -7,12 +7,12 @@ public class RoundTests {
 
     static Vector3 Rider { get { return Game.mycar_transform.position; } }
 
-    /// <summary>A prop in the hand and an NPC moto 30 ahead in the rider's line.</summary>
-    static NpcCar AimAtMoto( int prop ) {
+    /// <summary>A prop in the hand and an NPC moto ahead (30 by default) in the rider's line.</summary>
+    static NpcCar AimAtMoto( int prop, float ahead = 30 ) {
         Play.Place( prop );
         Play.Run( "wait 0.2" );
         NpcCar npc = Array.Find( Resources.FindObjectsOfTypeAll<NpcCar>(), c => c.gameObject.active );
-        npc.transform.position = new Vector3( Rider.x, npc.transform.position.y, Rider.z + 30 );
+        npc.transform.position = new Vector3( Rider.x, npc.transform.position.y, Rider.z + ahead );
         Play.Run( "wait 0.05" );
         return npc;
     }
@@ -178,6 +178,17 @@ public class RoundTests {
     }
 
     [Fact]
+    public void AThrowAtACloseMotoEndsAndScoresThoughTheSinkingMotoFallsBehind() {
+        Game game = Play.Round();
+        NpcCar npc = AimAtMoto( Item.KNIFE, 10 );
+        float score = Global.m_score;
+        Play.Run( "tap", "wait 2" );
+        Assert.Equal( Game.RACER_STATE.NOPROPS, game.racerStateInRun );
+        Assert.True( Global.m_score >= score + game.ScoreCap );
+        Assert.False( npc.gameObject.active );
+    }
+
+    [Fact]
     public void AMotoAheadKillsOnContactAndMoreRideAheadWithDistance() {
         Play.Round();
         Play.Run( "wait 0.2" );
@@ -211,6 +222,20 @@ public class RoundTests {
         game.RestartGame();
         Assert.Equal( bombs, game.bombList.Count );
         Assert.All( game.bombList, b => Assert.True( b.active ) );
+        game.RestartGame();
+        Assert.Equal( bombs, game.bombList.Count );
+    }
+
+    [Fact]
+    public void ARestartStartsTheScoreMultiplierAndTheTiltAfresh() {
+        Play.Round();
+        Play.Run( "hold" );
+        Play.Ride( 2 );
+        Play.Run( "tilt 1", "wait 1.5" );
+        Assert.True( Global.m_scoreMultiFactor > 1 );
+        Play.Run( "release", "tilt 0", "click restart", "wait 2", "tap", "wait 0.05" );
+        Assert.Equal( 1, Global.m_scoreMultiFactor );
+        Assert.Equal( 0, Rider.x, 2 );
     }
 
     [Fact]
