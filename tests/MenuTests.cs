@@ -74,6 +74,21 @@ public class MenuTests {
     }
 
     [Fact]
+    public void PlayButtonKeepsItsFullPulseAfterReturnsToTheMenu() {
+        Play.Start();
+        Play.Run( "wait 0.3", "click help", "click backBtn", "wait 0.2", "click play", "click backBtn" );
+        Transform play = Play.Find<Transform>( "play" );
+        float min = 2, max = 0;
+        for ( int i = 0; i < 70; ++i ) {
+            Play.Run( "wait 0.02" );
+            min = Mathf.Min( min, play.localScale.x );
+            max = Mathf.Max( max, play.localScale.x );
+        }
+        Assert.Equal( 1, min, 2 );
+        Assert.Equal( 1.05f, max, 2 );
+    }
+
+    [Fact]
     public void ExitQuitsAndSavesRateOpensTheStoreCancelCloses() {
         string dir = Play.Start();
         Play.Run( "key Escape", "click cancelBtn" );
