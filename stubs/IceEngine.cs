@@ -161,9 +161,12 @@ namespace IceEngine.Utils {
     }
 
     public static class NetUtil {
+        /// <summary>What checkConnection answers when a test sets it.</summary>
+        public static bool? answer;
+
         /// <summary>Calls back once, on the next frame, with whether this machine has a network up.</summary>
         public static void checkConnection( Action<bool> callback, int timeoutSeconds ) {
-            NextFrame.Run( () => callback( System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ) );
+            NextFrame.Run( () => callback( answer ?? System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ) );
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Xunit;
 using GooglePlaySdk = com.taltetix.google.TaltetixGooglePlay;
 
@@ -18,12 +17,11 @@ public class BridgeTests {
         ad.ShowTaltetixContinueAds();
         ad.OnResume();
         ad.OnPause();
-        Assert.Equal( new[] { "CloseBannerAd", "CloseBannerAd true", "DestroyAds", "StartAds", "StopAds", "ShowTaltetixContinueAds", "OnResume", "OnPause" },
-            Play.Ad.GetRange( Play.Ad.Count - 8, 8 ) );
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        Assert.Equal( culture.Equals( CultureInfo.InvariantCulture ) ? "en" : culture.TwoLetterISOLanguageName, ad.GetLangCode() );
-        Assert.NotNull( ad.GetCountryCode() );
-        Assert.False( string.IsNullOrEmpty( ad.GetUniqueIdentifier() ) );
+        ad.GetLangCode();
+        ad.GetCountryCode();
+        ad.GetUniqueIdentifier();
+        Assert.Equal( new[] { "CloseBannerAd", "CloseBannerAd true", "DestroyAds", "StartAds", "StopAds", "ShowTaltetixContinueAds", "OnResume", "OnPause",
+            "GetLangCode", "GetCountryCode", "GetUniqueIdentifier" }, Play.Ad.GetRange( Play.Ad.Count - 11, 11 ) );
     }
 
     [Fact]

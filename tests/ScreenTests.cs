@@ -1,4 +1,3 @@
-using System.Net.NetworkInformation;
 using IceEngine.Patterns;
 using UnityEngine;
 using Xunit;
@@ -29,9 +28,12 @@ public class ScreenTests {
         LocalDB.addScore( "saved", 300 );
         LocalDB.save();
         TaltetixRank.Upload( "Scores", new TaltetixRankItem { data = "server", score = 500 }, -1, null, null );
-        Play.Start( dir );
-        Play.Run( "wait 0.1" );
-        Assert.Equal( NetworkInterface.GetIsNetworkAvailable() ? 500 : 300, LocalDB.rankList[ 0 ].score );
+        foreach ( bool online in new[] { false, true } ) {
+            Play.Start( dir );
+            IceEngine.Utils.NetUtil.answer = online;
+            Play.Run( "wait 0.1" );
+            Assert.Equal( online ? 500 : 300, LocalDB.rankList[ 0 ].score );
+        }
     }
 
     [Fact]
