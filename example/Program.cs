@@ -125,11 +125,20 @@ public static class Host {
         return t.parent == null ? t.name : Path( t.parent ) + "/" + t.name;
     }
 
+    // The alpha of the nearest panel at or above t, 1 when none: a faded-out panel is not on screen.
+    static float Alpha( Transform t ) {
+        UIPanel panel = t.GetComponent<UIPanel>();
+        return panel != null ? panel.alpha : t.parent == null ? 1 : Alpha( t.parent );
+    }
+
     /// <summary>Every active label and slider with its value, and the round's state.</summary>
     public static string Show() {
         StringBuilder s = new StringBuilder();
         s.AppendLine( "level " + Application.loadedLevelName );
         foreach ( UILabel label in UnityEngine.Object.FindObjectsOfType( typeof( UILabel ) ) ) {
+            if ( Alpha( label.transform ) == 0 ) {
+                continue;
+            }
             s.AppendLine( "  " + Path( label.transform ) + ": " + label.text.Replace( "\n", "\\n" ) );
         }
         foreach ( UISlider slider in UnityEngine.Object.FindObjectsOfType( typeof( UISlider ) ) ) {
@@ -145,9 +154,10 @@ public static class Host {
         Game game = Application.loadedLevelName == "Game" ? Game.Instance : null;
         if ( game != null && Game.mycar_transform != null ) {
             s.AppendLine( string.Format( CultureInfo.InvariantCulture,
-                "  round: state {0}, score {1:0}, distance {2:0}, speed {3:0.0}, x {4:0.00}, nitro {5:0.0}s, props {6}, gold {7}{8}",
-                game.state, Global.m_score, Global.m_distance, Game.moveSpeed.z, Game.mycar_transform.position.x,
-                game.nitrogenTime, game.racerStateInRun, LocalDB.gold, Global.m_gamePause ? ", paused" : "" ) );
+                "  round: state {0}, score {1}, distance {2}, speed {3:0.0}, x {4:0.00}, nitro {5:0.0}s, props {6}, gold {7}{8}{9}",
+                game.state, (int)Global.m_score, (int)Global.m_distance, Game.moveSpeed.z, Game.mycar_transform.position.x,
+                game.nitrogenTime, game.racerStateInRun, LocalDB.gold, Global.m_gamePause ? ", paused" : "",
+                GameObject.Find( "SpeedLine" ) != null ? ", speed lines" : "" ) );
         }
         return s.ToString();
     }

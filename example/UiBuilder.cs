@@ -115,8 +115,6 @@ public static class UiBuilder {
         Transform cueHint = Build.Node( "Hint", cue ).transform;
         Build.Label( "meter", cueHint, "0" );
         Build.Add<UISpriteAnimation>( "ScoreTimes", h, new Vector3( -150, 340, 0 ) ).frames = 10;
-        Build.Add<UISpriteAnimation>( "CombosUnits", h, new Vector3( 170, 300, 0 ) ).frames = 10;
-        Build.Add<UISpriteAnimation>( "CombosTens", h, new Vector3( 140, 300, 0 ) ).frames = 10;
         Build.Slider( "Acc", h, 0, new Vector3( 0, -400, 0 ) );
         Build.Slider( "NitrogenIconSlider", h, 1, new Vector3( 0, -370, 0 ) );
         // Steering areas, read by position and collider size, not clicked: the lower left and
@@ -126,8 +124,9 @@ public static class UiBuilder {
         Build.Button( "PauseLabel", h, hud.gameObject, "OnClick", new Vector3( 200, 340, 0 ) );
         GameObject touchToGo = Build.Label( "TouchToGo", h, "Touch to go" ).gameObject;
 
-        // Active at the start: Game.FirstStart finds it by name.
+        // Active at the start: Game.FirstStart finds it by name. Faded out until the first coin.
         UIPanel score = Build.Add<UIPanel>( "Score", r );
+        score.alpha = 0;
         Build.Label( "Number", score.transform, "0" );
 
         CountDownShow countDown = Build.Add<CountDownShow>( "CountDownShow", r );

@@ -11,6 +11,8 @@ public static class WorldBuilder {
     // the camera, i.e. once they are behind it; GameScene lays them from 40 ahead of it.
     public static readonly Vector3 CAMERA_POS = new Vector3(0, 4, 0);
     public static readonly Vector3 RIDER_POS = new Vector3(0, 0, 10);
+    // Game crashes the rider beyond this |x|.
+    const float ROAD_HALF_WIDTH = 5.5f;
 
     const string SOLID = "iPhone/SolidTexture";
     const string ALPHA = "iPhone/AlphaBlend";
@@ -46,7 +48,8 @@ public static class WorldBuilder {
         cam.AddComponent<MotionBlurEx>();
         Transform t = cam.transform;
 
-        Build.Add<ParticleEmitter>("SpeedLine", t, new Vector3(0, 0, 5)).emit = false;
+        // Shown while nitro burns (Game.ShowSpeedLine).
+        Build.Add<ParticleEmitter>("SpeedLine", t, new Vector3(0, 0, 5)).gameObject.SetActiveRecursively(false);
         Build.Add<ParticleEmitter>("Rain", t, new Vector3(0, 10, 20)).emit = false;
         // Shown while aiming (Sight.Show).
         Build.Add<Sight>("Sight", t).gameObject.SetActiveRecursively(false);
@@ -154,7 +157,7 @@ public static class WorldBuilder {
     /// </summary>
     static GameObject BuildGround() {
         GameObject ground = Build.Node("Ground");
-        ground.transform.localScale = new Vector3(2 * Global.ROAD_HALF_WIDTH, 1, GameScene.GROUND_LENGTH);
+        ground.transform.localScale = new Vector3(2 * ROAD_HALF_WIDTH, 1, GameScene.GROUND_LENGTH);
         Mesh(ground, SOLID, new Color(0.3f, 0.3f, 0.35f, 1));
         ground.AddComponent<AnimationUV>();
         return ground;

@@ -43,8 +43,6 @@ public static class Global {
     #endregion
 
     #region road
-    // Game crashes the rider beyond this |x|.
-    public const float ROAD_HALF_WIDTH = 5.5f;
     // x of the lanes that items and NPC motos use.
     public static float[] LANES = { -3f, 0f, 3f };
     // Prefab names under Resources "Item/", indexed by the Item type constants.

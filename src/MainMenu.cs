@@ -82,11 +82,11 @@ public class MainMenu : BaseUI {
 
     public override void Show() {
         base.Show();
-        showBtns();
         // The play button pulses forever between scale 1 and 1.05; the pulse of an earlier Show
         // is ended first, so only one runs.
         Go.killAllTweensWithTarget( playBtn );
         playBtn.localScale = Vector3.one;
+        showBtns();
         GoTweenConfig playBtnLoopTween = new GoTweenConfig();
         playBtnLoopTween.setIterations( -1, GoLoopType.PingPong );
         playBtnLoopTween.scale( 1.05f );

@@ -105,9 +105,8 @@ namespace UnityEngine {
     }
 
     public static class iPhoneUtils {
-        /// <summary>How often the device was asked to vibrate.</summary>
-        public static int vibrations;
-        public static void Vibrate() { vibrations++; }
+        /// <summary>There is no device to vibrate.</summary>
+        public static void Vibrate() { }
     }
 
     public class AudioSource : Behaviour {

@@ -1,6 +1,6 @@
 // Stand-in for Unity's rendering parts (UnityEngine): renderers and materials keep their state but
-// draw nothing; cameras map screen points to the world without perspective; particle emitters count
-// their particles; animations play named clips of a given length.
+// draw nothing; cameras map screen points to the world without perspective; particle emitters
+// emit nothing; animations play named clips of a given length.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -98,21 +98,12 @@ namespace UnityEngine {
         }
     }
 
-    /// <summary>Counts live particles; each lives for maxEnergy seconds.</summary>
+    /// <summary>Emits nothing: particles are the renderer's.</summary>
     public class ParticleEmitter : Component {
         public bool emit = true;
-        public float maxEnergy = 1;
-        public int minEmission = 10;
-        List<float> deaths = new List<float>();
 
-        public int particleCount { get { deaths.RemoveAll( t => t <= Time.time ); return deaths.Count; } }
-        public void Emit() { Emit( minEmission ); }
-        public void Emit( int count ) {
-            for ( int i = 0; i < count; i++ ) {
-                deaths.Add( Time.time + maxEnergy );
-            }
-        }
-        public void ClearParticles() { deaths.Clear(); }
+        public void Emit() { }
+        public void ClearParticles() { }
     }
 
     public class Animation : Behaviour {
