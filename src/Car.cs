@@ -13,8 +13,7 @@ public class Car : MonoBehaviour {
     // Largest x distance from the rider that counts as in the rider's line.
     public const float ATTACK_LINE_HALF_WIDTH = 1.5f;
 
-    // Made on first use.
-    private static List<Car> activeCars;
+    private static List<Car> activeCars = new List<Car>();
 
     // Pool key of the prefab this moto came from; null when not made from one.
     protected string prefabPath;
@@ -24,12 +23,7 @@ public class Car : MonoBehaviour {
     public bool IsCollider { get; set; }
 
     protected static List<Car> ActiveCars {
-        get {
-            if (activeCars == null) {
-                activeCars = new List<Car>();
-            }
-            return activeCars;
-        }
+        get { return activeCars; }
     }
 
     /// <summary>

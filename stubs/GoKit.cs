@@ -14,7 +14,7 @@ public enum GoShakeType { Scale }
 
 public class Go : MonoBehaviour {
     static Go _instance;
-    static List<GoTween> _tweens;
+    static List<GoTween> _tweens = new List<GoTween>();
 
     public static GoTween to( object target, float duration, GoTweenConfig config ) {
         GoTween tween = new GoTween( target, duration, config );
@@ -23,23 +23,17 @@ public class Go : MonoBehaviour {
             DontDestroyOnLoad( go );
             _instance = go.AddComponent<Go>();
         }
-        if ( _tweens == null ) {
-            _tweens = new List<GoTween>();
-        }
         _tweens.Add( tween );
         return tween;
     }
 
     /// <summary>The target's running tweens.</summary>
     public static List<GoTween> tweensWithTarget( object target ) {
-        return _tweens == null ? new List<GoTween>() : _tweens.FindAll( t => !t.isDone && ReferenceEquals( t.target, target ) );
+        return _tweens.FindAll( t => !t.isDone && ReferenceEquals( t.target, target ) );
     }
 
     /// <summary>Removes the target's tweens without completing them.</summary>
     public static void killAllTweensWithTarget( object target ) {
-        if ( _tweens == null ) {
-            return;
-        }
         foreach ( GoTween t in _tweens ) {
             if ( ReferenceEquals( t.target, target ) ) {
                 t.isDone = true;
@@ -49,9 +43,6 @@ public class Go : MonoBehaviour {
     }
 
     void Update() {
-        if ( _tweens == null ) {
-            return;
-        }
         // A copy: callbacks may start or kill tweens.
         foreach ( GoTween t in _tweens.ToArray() ) {
             if ( t.isDone ) {

@@ -88,12 +88,9 @@ namespace IceEngine.Patterns {
 namespace IceEngine.Utils {
     /// <summary>Where every SafeObjPool keeps its objects (no static state in the generic class).</summary>
     static class SafeObjPoolStore {
-        static Dictionary<Type, Dictionary<object, List<object>>> pools;
+        static Dictionary<Type, Dictionary<object, List<object>>> pools = new Dictionary<Type, Dictionary<object, List<object>>>();
 
         public static Dictionary<object, List<object>> For( Type type ) {
-            if ( pools == null ) {
-                pools = new Dictionary<Type, Dictionary<object, List<object>>>();
-            }
             Dictionary<object, List<object>> pool;
             if ( !pools.TryGetValue( type, out pool ) ) {
                 pool = new Dictionary<object, List<object>>();

@@ -7,17 +7,8 @@ using System.IO;
 
 namespace com.androidads.ad {
     public static class TaltetixAd4Unity {
-        static List<string> _calls;
-
         /// <summary>Every call the SDK received, e.g. "ShowAd gamestart".</summary>
-        public static List<string> calls {
-            get {
-                if ( _calls == null ) {
-                    _calls = new List<string>();
-                }
-                return _calls;
-            }
-        }
+        public static List<string> calls = new List<string>();
 
         static void Received( string call, string shown ) {
             calls.Add( call );

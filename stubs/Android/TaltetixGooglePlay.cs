@@ -9,26 +9,9 @@ namespace com.taltetix.google {
     public class TaltetixGooglePlay {
         // Static, so they outlive the proxy object.
         static bool signedIn;
-        static Dictionary<int, string> slots;
-        static List<string> _calls;
+        static Dictionary<int, string> slots = new Dictionary<int, string>();
 
-        public static List<string> calls {
-            get {
-                if ( _calls == null ) {
-                    _calls = new List<string>();
-                }
-                return _calls;
-            }
-        }
-
-        static Dictionary<int, string> Slots {
-            get {
-                if ( slots == null ) {
-                    slots = new Dictionary<int, string>();
-                }
-                return slots;
-            }
-        }
+        public static List<string> calls = new List<string>();
 
         static void Received( string call, string shown ) {
             calls.Add( call );
@@ -58,14 +41,14 @@ namespace com.taltetix.google {
 
         public void saveToCloud( int keyNum, string data ) {
             Received( "saveToCloud " + keyNum, "saved to cloud slot " + keyNum );
-            Slots[ keyNum ] = data;
+            slots[ keyNum ] = data;
         }
 
         /// <summary>Answers OnGoogleCloudLoadResult "1|data" or "0|reason".</summary>
         public void loadFromCloud( int keyNum ) {
             Received( "loadFromCloud " + keyNum, null );
             string data;
-            if ( Slots.TryGetValue( keyNum, out data ) ) {
+            if ( slots.TryGetValue( keyNum, out data ) ) {
                 Answer( "OnGoogleCloudLoadResult", "1|" + data );
             } else {
                 Answer( "OnGoogleCloudLoadResult", "0|no data in slot " + keyNum );
