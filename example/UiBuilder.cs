@@ -115,6 +115,9 @@ public static class UiBuilder {
         Transform cueHint = Build.Node( "Hint", cue ).transform;
         Build.Label( "meter", cueHint, "0" );
         Build.Add<UISpriteAnimation>( "ScoreTimes", h, new Vector3( -150, 340, 0 ) ).frames = 10;
+        Build.Add<UISpriteAnimation>( "CombosTimesUnits", h, new Vector3( 170, 300, 0 ) ).frames = 10;
+        // The combo's tens digit shows only from 10 on.
+        Build.Add<UISpriteAnimation>( "CombosTimesTens", h, new Vector3( 140, 300, 0 ) ).gameObject.active = false;
         Build.Slider( "Acc", h, 0, new Vector3( 0, -400, 0 ) );
         Build.Slider( "NitrogenIconSlider", h, 1, new Vector3( 0, -370, 0 ) );
         // Steering areas, read by position and collider size, not clicked: the lower left and

@@ -125,7 +125,7 @@ public class ConfirmDlg : BasePopupUI {
         if ( parent != null && parent.name.Equals( "DlgOver" ) ) {
             OverDlg overDlg = parent.GetComponent<OverDlg>();
             overDlg.Show();
-            this.Hide();
+            this.RemoveSelf();
         }
     }
 

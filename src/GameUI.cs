@@ -65,6 +65,8 @@ public class GameUI : MonoBehaviour {
         _achievementTagInitPos = _achievementTag.localPosition;
 
         _scoreTimes = trans.Find( "ScoreTimes" ).GetComponent<UISpriteAnimation>();
+        _combosTimesUnits = trans.Find( "CombosTimesUnits" ).GetComponent<UISpriteAnimation>();
+        _combosTimesTens = trans.Find( "CombosTimesTens" ).GetComponent<UISpriteAnimation>();
         acc = trans.Find( "Acc" ).GetComponent<UISlider>();
         nitrogenIconSlider = trans.Find( "NitrogenIconSlider" ).GetComponent<UISlider>();
         leftButton = trans.Find( "leftButton" );
@@ -240,8 +242,8 @@ public class GameUI : MonoBehaviour {
     public int scoreTimes {
         get {
             // Frames run in reverse: the setter goes to frames - value. For example, with 5 frames
-            // a value of 1 gives frame 4.
-            return _scoreTimes.currentFrame + 1;
+            // a value of 1 gives frame 4, which reads back as 1.
+            return _scoreTimes.frames - _scoreTimes.currentFrame;
         }
         set {
             _scoreTimes.RebuildSpriteList();
@@ -251,9 +253,9 @@ public class GameUI : MonoBehaviour {
 
     public int combosTimes {
         get {
-            // Reads raw frame indices, while the setter writes reversed frames, so this does not
-            // return the value that was set.
-            return _combosTimesUnits.currentFrame + _combosTimesTens.currentFrame * 10;
+            // Reads the reversed frames back as the setter writes them; a hidden tens digit is 0.
+            return _combosTimesUnits.frames - _combosTimesUnits.currentFrame
+                + ( _combosTimesTens.gameObject.active ? ( _combosTimesUnits.frames - _combosTimesTens.currentFrame ) * 10 : 0 );
         }
         set {
             if ( value == combosTimes ) {

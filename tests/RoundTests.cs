@@ -77,6 +77,7 @@ public class RoundTests {
         int factor = (int)( ( Game.moveSpeed.z - Global.START_CAR_SPEED.z ) / Global.SCORE_MULTI_STEP[ 0 ] );
         Assert.Equal( factor, Global.m_scoreMultiFactor );
         Assert.Equal( 10 - factor, Play.Find<UISpriteAnimation>( "ScoreTimes" ).currentFrame );
+        Assert.Equal( factor, GameUI.instance.scoreTimes );
         Assert.Contains( "[sound] stop run", Play.Run( "release" ) );
         Play.Ride( 2.5f );
         Assert.Equal( Global.START_CAR_SPEED.z, Game.moveSpeed.z );
@@ -199,6 +200,21 @@ public class RoundTests {
         npc.transform.position = Rider + new Vector3( 0, 0, 1.5f );
         Play.Run( "wait 0.05" );
         Assert.Equal( Game.ST_AFTER_COLLIDE, Game.Instance.state );
+    }
+
+    [Fact]
+    public void HudComboDigitsShowAndReadBackTheCountSet() {
+        Play.Round();
+        GameUI ui = GameUI.instance;
+        ui.combosTimes = 1;
+        ui.combosTimes = 9;
+        Assert.Equal( 1, Play.Find<UISpriteAnimation>( "CombosTimesUnits" ).currentFrame );
+        ui.combosTimes = 23;
+        Assert.Equal( 23, ui.combosTimes );
+        Assert.True( Play.Active( "CombosTimesTens" ) );
+        ui.combosTimes = 7;
+        Assert.Equal( 7, ui.combosTimes );
+        Assert.False( Play.Active( "CombosTimesTens" ) );
     }
 
     [Fact]
